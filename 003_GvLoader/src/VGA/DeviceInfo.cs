@@ -1,0 +1,74 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.Data.SQLite;
+
+namespace GvLoader.VGA
+{
+    class DeviceInfo
+    {
+        /// <summary>
+        /// Succeeds only when the key exists and both ModelName and Version are non-empty. Only
+        /// then is sLibraryName set to the VGA controller.
+        /// </summary>
+        public static bool IsVGADevice(string sHardwareId, string sLocalDeviceDBPath, ref string sLibraryName)
+        {
+            try
+            {
+            {   
+                // IndexOf finds the "SYS_" inside "SUBSYS_", and +4 and +8 take its two halves.
+                // For PCI\VEN_AAAA&DEV_BBBB&SUBSYS_CCCCDDDD the key becomes AAAA_DDDD_CCCC_BBBB.
+                // If a tag is absent, IndexOf gives -1 and the slice starts near the beginning of
+                // the string instead of failing.
+                string sAdapterVID = sHardwareId.Substring(sHardwareId.IndexOf("VEN_") + 4, 4);
+                string sAdapterSSID = sHardwareId.Substring(sHardwareId.IndexOf("SYS_") + 8, 4);
+                string sSVID = sHardwareId.Substring(sHardwareId.IndexOf("SYS_") + 4, 4);
+                string sAdapterDID = sHardwareId.Substring(sHardwareId.IndexOf("DEV_") + 4, 4);
+                
+                    string sKey = (sAdapterVID + "_" + sAdapterSSID + "_" + sSVID + "_" + sAdapterDID);
+
+
+
+                        if (!CommonUtil.SqliteUtil.ConnectToDatabase("device", out SQLiteConnection dbConret))
+                        {
+                            LogUtil.Error("DeviceInfo", "IsVGADevice ConnectToDatabase fail");
+                            return false;
+                        }
+                        string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConret, "devicelist", "info");
+
+                        CommonUtil.SqliteUtil.CloseDatabase(dbConret);
+
+
+                        JObject sDeviceJsonDB = JObject.Parse(sDeviceInfoText);
+
+                        if (sDeviceJsonDB.Property(sKey) == null || sDeviceJsonDB.Property(sKey).ToString() == "")
+                        {
+                            return false;
+                        }
+
+                        JObject sDeviceObject = JObject.Parse(sDeviceJsonDB[sKey].ToString());
+
+
+                        string ModelName = sDeviceObject["ModelName"].ToString();
+                        string Version = sDeviceObject["Version"].ToString();
+                        if (!string.IsNullOrEmpty(ModelName) && !string.IsNullOrEmpty(Version))
+                        {
+                            LogUtil.Info("GvLoader", "Check HardwareId Success:" + sHardwareId);
+
+                            sLibraryName = "ucVga.Vga_Controler";
+                        return true;
+                    }
+
+
+
+                return false;
+            }
+            }
+            catch (Exception e)
+            {
+                LogUtil.Error("DeviceInfo", "IsVGADevice fail:" + e.Message);
+                return false;
+            }
+        }
+        
+    }
+}

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 
@@ -11,8 +12,8 @@ namespace GvLoader
     /// </summary>
     public class GvLoader
     {
-        private static readonly string WebDeviceDBPath = AppDomain.CurrentDomain.BaseDirectory+ "WebDevice.db";
-        private static readonly string LocalDeviceDBPath = AppDomain.CurrentDomain.BaseDirectory + "device.db";
+        private static readonly string WebDeviceDBPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebDevice.db");
+        private static readonly string LocalDeviceDBPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "device.db");
         /// <summary>
         /// Set after the first refresh attempt, whether it succeeded or not, so later calls never
         /// retry the download.
@@ -228,7 +229,7 @@ namespace GvLoader
         {
             // The Unix-seconds query value makes each request URL differ, so caches are not
             // expected to serve an older copy.
-            string sUrl = @"https://download.example/FileList/Swhttp/LiveUpdate4/GvLoader/device.db?t=" + GetTimeStamp();
+            string sUrl = (ConfigurationManager.AppSettings["GvLoader.DeviceDbUrl"] ?? @"https://download.example/FileList/Swhttp/LiveUpdate4/GvLoader/device.db") + "?t=" + GetTimeStamp();
             try
             {
                 using (CommonUtil.WebClientUtil oDownloadTool = new CommonUtil.WebClientUtil(10000))
@@ -241,7 +242,7 @@ namespace GvLoader
             {
                 try
                 {
-                    sUrl = @"https://download-mirror.example/FileList/Swhttp/LiveUpdate4/GvLoader/device.db?t=" + GetTimeStamp();
+                    sUrl = (ConfigurationManager.AppSettings["GvLoader.DeviceDbMirrorUrl"] ?? @"https://download-mirror.example/FileList/Swhttp/LiveUpdate4/GvLoader/device.db") + "?t=" + GetTimeStamp();
                     using (CommonUtil.WebClientUtil oDownloadTool = new CommonUtil.WebClientUtil(10000))
                     {
                         oDownloadTool.DownloadFile(sUrl, sDeviceIniPath);

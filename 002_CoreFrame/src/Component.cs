@@ -39,7 +39,7 @@ namespace CoreFrame
         /// Default download folder beside the running executable. CommonInfo may assign the same
         /// path again and creates the folder if it is missing.
         /// </summary>
-        public static string Folder = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\IXTELIO_Notebook\\update";
+        public static string Folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lib\\IXTELIO_Notebook\\update");
         static string Collaboration = null;
         static ArrayList ItemName, ItemValue;
 
@@ -109,7 +109,7 @@ namespace CoreFrame
             //Folder for By IXTELIO_Notebook
             if (!Helper.Gen1() && trigger == 0)
             {
-                Folder = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\IXTELIO_Notebook\\update";
+                Folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lib\\IXTELIO_Notebook\\update");
             }
             // This runs even when no model name was found, so the folder exists for any caller.
             if (!Directory.Exists(Folder))

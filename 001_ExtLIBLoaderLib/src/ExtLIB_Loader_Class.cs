@@ -226,8 +226,8 @@ namespace ExtLIB_Loader_Lib
         }
 
         /// <summary>
-        /// Creates one control per registered module and adds the ones that load to Lib_List; the
-        /// returned list is always empty.
+        /// Creates one control per registered module, adds the ones that load to Lib_List and
+        /// returns their class names.
         /// </summary>
         public List<string> Get_Ext_WIN32_Lib_From_All_Key()
         {
@@ -260,6 +260,7 @@ namespace ExtLIB_Loader_Lib
 
                             Temp_Obj.UI_Controler = UserControl_obj;
                             Lib_List.Add(Temp_Obj);
+                            Result.Add(X);
                         }
                     }
 

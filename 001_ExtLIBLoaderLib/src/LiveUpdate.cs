@@ -17,13 +17,15 @@ namespace ExtLIB_Loader_Lib
 
             try
             {
-                // The query arguments are built here but not sent, so the returned list is always
-                // empty.
+                // The control answers the query with its update items as an "Update_List" JSON list.
                 var Arg = new UI_Ini_Device_Args_Class();
                 Arg.Device_ID = DevInfo.Device_ID;
                 Arg.FunctionPage = Capability_Keys.CAP_UPDATE_MAIN_LIST;
                 Arg.Ext_Desp = new Dictionary<string, string>();
                 Arg.Ext_Desp.Add("Cap_Update", "Query");
+
+                Device_Capability_Desp Answer = Device_Control.UI_Controler.Ini_User_Control(Arg);
+                Components_list = Json_Fun.From_Json_String(Answer.Ext_Desp["Update_List"], typeof(List<UpdateItemInfo>)) as List<UpdateItemInfo> ?? Components_list;
             }
             catch (Exception E)
             {

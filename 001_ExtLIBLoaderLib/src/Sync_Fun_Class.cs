@@ -8,7 +8,7 @@ namespace ExtLIB_Loader_Lib
     public static class Sync_Fun_Class
     {
         /// <summary>
-        /// Returns an empty list whatever Lib_List holds, since the loop adds nothing.
+        /// Returns one light-sync entry for each control that exposes a SyncRGB callback.
         /// </summary>
         public static List<Device_Sync_Info> Create_Sync_List(List<UserControl_Obj_Class> Lib_List)
         {
@@ -16,6 +16,13 @@ namespace ExtLIB_Loader_Lib
 
             foreach (var X in Lib_List)
             {
+                if (X.ucSyncRGB != null)
+                {
+                    Device_Sync_Info TempSync_Fun = new Device_Sync_Info();
+                    TempSync_Fun.Support_Flag = Capability_Keys.CAP_SYNC_LIGHT;
+                    TempSync_Fun.syncRGB = X.ucSyncRGB;
+                    RGB_Sync_Fun_List.Add(TempSync_Fun);
+                }
             }
 
             return RGB_Sync_Fun_List;

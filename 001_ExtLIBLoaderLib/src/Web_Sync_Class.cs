@@ -1,5 +1,5 @@
-using IXTELIO_Comm_Fun;
-using WELMELIO_Main_COMM_Fun;
+using GBT_Comm_Fun;
+using GCC_Main_COMM_Fun;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,7 +65,7 @@ namespace ExtLIB_Loader_Lib
 
                 int fsize;
                 string FileInfo;
-                HTTP_LIB.HTTP_DL_LIB.Get_File_Header_VIA_HTTP(@"https://google.com", out fsize, out FileInfo);
+                HTTP_LIB.HTTP_DL_LIB.Get_File_Header_VIA_HTTP(dl_server, out fsize, out FileInfo);
                 if (FileInfo.Length == 0)
                 {
                     b = false;
@@ -81,7 +81,7 @@ namespace ExtLIB_Loader_Lib
             return b;
         }
 
-        public event IXTELIO_Comm_Fun.IXTELIO_Capability_Event_delegate UI_Event;
+        public event GBT_Comm_Fun.IXTELIO_Capability_Event_delegate UI_Event;
         public void Start_Web_Sync(object Thread_Args)
         {
             List<Device_Capability_Desp> DEV_CAP_LIST = new List<Device_Capability_Desp>();
@@ -96,7 +96,7 @@ namespace ExtLIB_Loader_Lib
                 //fetch DL-lib information
                 Web_Sync_OK = false;
                 Log_Fun.Save_to_Log("[MSG 007]", "Start_Web_Sync:Get lib info from WEB");
-                string ver_path = System.AppDomain.CurrentDomain.BaseDirectory + "LIB\\ver2.ini";
+                string ver_path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Lib\\ver2.ini");
                 int iret = HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(Download_Lib_Class.Get_DL_Server_Addr() + "/WELMELIO/ver2.ini", ver_path);
                 this.Map_Obj = new List<Download_Lib_Map_Class>();
                 if (iret > 0)
@@ -196,7 +196,7 @@ namespace ExtLIB_Loader_Lib
                     if (MapObj != null)
                     {
                         string verpath = dlurl + @"WELMELIO/" + MapObj.LIB + "/ver2.ini";
-                        localfile = System.AppDomain.CurrentDomain.BaseDirectory + @"LIB\Download\" + MapObj.Class_name + @"_ver2.ini";
+                        localfile = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"Lib\Download\" + MapObj.Class_name + @"_ver2.ini");
                         if ((HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(verpath, localfile) != 0))
                         {
                             VerInfo App_ver_info = ReadIni2(localfile);
@@ -234,7 +234,7 @@ namespace ExtLIB_Loader_Lib
                                         NewItem.RequireRestart = false;
 
                                     }
-                                    NewItem.Version = WELMELIO_Lib_Loader_Class.Get_Ext_WIN32_LIB_Current_Version(MapObj.LIB);
+                                    NewItem.Version = GCC_Lib_Loader_Class.Get_Ext_WIN32_LIB_Current_Version(MapObj.LIB);
                                     if (Check_Version(NewItem.NewVersion, NewItem.Version))
                                     {
                                         this.Update_List.Add(NewItem);

@@ -21,25 +21,14 @@ namespace GCC_Main_COMM_Fun
     }
 
     /// <summary>
-    /// Appends one dated line per message to ExtLIB_Loader_Lib.log in the run folder; a failed
-    /// write is ignored.
+    /// Logs through GvLoader's LogUtil, the suite's one log writer (a dated line in GvLoader.log
+    /// beside the assemblies; a failed write is ignored).
     /// </summary>
     public static class Log_Fun
     {
-        private static readonly object Log_Lock = new object();
-
         public static void Save_to_Log(string Title, string Msg)
         {
-            try
-            {
-                lock (Log_Lock)
-                {
-                    File.AppendAllText(Path.Combine(Tool_Fun.Get_Current_Run_Path(), "ExtLIB_Loader_Lib.log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + Title + " " + Msg + Environment.NewLine);
-                }
-            }
-            catch (Exception)
-            {
-            }
+            GvLoader.LogUtil.Info(Title, Msg);
         }
     }
 

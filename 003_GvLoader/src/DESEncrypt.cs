@@ -20,11 +20,15 @@ namespace GvLoader
             byte[] inputByteArray = Encoding.Default.GetBytes(str);
             des.Key = ASCIIEncoding.ASCII.GetBytes(sKey);        // 建立加密對象的密钥和偏移量
             des.IV = ASCIIEncoding.ASCII.GetBytes(sKey);
-            var ms = new MemoryStream();
-            var cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
-            cs.Write(inputByteArray, 0, inputByteArray.Length);
-            cs.FlushFinalBlock();
-            return Convert.ToBase64String(ms.ToArray());
+            using (des)
+            using (ICryptoTransform transform = des.CreateEncryptor())
+            using (var ms = new MemoryStream())
+            using (var cs = new CryptoStream(ms, transform, CryptoStreamMode.Write))
+            {
+                cs.Write(inputByteArray, 0, inputByteArray.Length);
+                cs.FlushFinalBlock();
+                return Convert.ToBase64String(ms.ToArray());
+            }
         }
         ///<summary>
         /// 解密方法
@@ -35,11 +39,15 @@ namespace GvLoader
             byte[] inputByteArray = Convert.FromBase64String(pToDecrypt);     //Put the input string into the byte array
             des.Key = ASCIIEncoding.ASCII.GetBytes(sKey);     //建立加密對象的密钥和偏移量
             des.IV = ASCIIEncoding.ASCII.GetBytes(sKey);
-            var ms = new MemoryStream();
-            var cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
-            cs.Write(inputByteArray, 0, inputByteArray.Length);
-            cs.FlushFinalBlock();
-            return Encoding.Default.GetString(ms.ToArray());
+            using (des)
+            using (ICryptoTransform transform = des.CreateDecryptor())
+            using (var ms = new MemoryStream())
+            using (var cs = new CryptoStream(ms, transform, CryptoStreamMode.Write))
+            {
+                cs.Write(inputByteArray, 0, inputByteArray.Length);
+                cs.FlushFinalBlock();
+                return Encoding.Default.GetString(ms.ToArray());
+            }
         }
     }
 }

@@ -127,7 +127,7 @@ namespace GvLoader
 
                 if (File.Exists(LocalDeviceDBPath))
                 {
-                    if (!CommonUtil.SqliteUtil.ConnectToDatabase("device", out SQLiteConnection dbConret))
+                    if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(LocalDeviceDBPath, null), out SQLiteConnection dbConret))
                     {
                         LogUtil.Error("GvLoader", "GetVGAModelInfo ConnectToDatabase fail");
                         return false;
@@ -180,7 +180,7 @@ namespace GvLoader
 
                 if (File.Exists(LocalDeviceDBPath))
                 {
-                    if (!CommonUtil.SqliteUtil.ConnectToDatabase("device", out SQLiteConnection dbConret))
+                    if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(LocalDeviceDBPath, null), out SQLiteConnection dbConret))
                     {
                         LogUtil.Error("GvLoader", "GetPeripheralModelInfo ConnectToDatabase fail");
                         return false;

@@ -27,6 +27,7 @@ namespace Security.Tests
 
         public void Dispose()
         {
+            Directory.SetCurrentDirectory(TestEnv.RunFolder);
             File.Delete(LocalDb);
         }
 
@@ -46,6 +47,10 @@ namespace Security.Tests
 
             Assert.False(GvLoader.GvLoader.Check(@"HID\VID_FFFF&PID_0001", ref sLibrary));
             Assert.False(GvLoader.GvLoader.Check(@"USB\VID_1044&PID_7A40", ref sLibrary));
+            // device.db is read beside the program, whatever the working folder.
+            Directory.SetCurrentDirectory(Path.GetTempPath());
+            Assert.True(GvLoader.GvLoader.Check(VgaId, ref sLibrary));
+            Assert.True(GvLoader.GvLoader.Check(@"HID\VID_1044&PID_7A40", ref sLibrary));
             File.Delete(LocalDb);
             Assert.False(GvLoader.GvLoader.Check(VgaId, ref sLibrary));
         }
@@ -66,6 +71,9 @@ namespace Security.Tests
             Assert.True(GvLoader.GvLoader.GetPeripheralModelInfo("1044", "7a39", ref sName, ref iType, ref sReport));
             Assert.Equal(("K1", 0, "5"), (sName, iType, sReport));
             Assert.False(GvLoader.GvLoader.GetPeripheralModelInfo("ffff", "0001", ref sName, ref iType, ref sReport));
+            Directory.SetCurrentDirectory(Path.GetTempPath());
+            Assert.True(GvLoader.GvLoader.GetVGAModelInfo("10de", "abcd", "1234", "2520", ref sName, ref sVersion));
+            Assert.True(GvLoader.GvLoader.GetPeripheralModelInfo("1044", "7a40", ref sName, ref iType, ref sReport));
         }
 
         [Fact]

@@ -106,6 +106,8 @@ namespace GvLoader.CommonUtil
             while (reader.Read())
                 sDeviceInfo = reader[sColumnName].ToString();
 
+            reader.Close();
+            command.Dispose();
             return sDeviceInfo;
         }
     }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data.SQLite;
+using System.IO;
 
 namespace GvLoader.Peripheral
 {
@@ -20,7 +21,7 @@ namespace GvLoader.Peripheral
                     string pid = sHardwareId.Substring(sHardwareId.IndexOf("PID_") + 4, 4);
                 string sKey = (vid + "_" + pid);
 
-                if (!CommonUtil.SqliteUtil.ConnectToDatabase("device", out SQLiteConnection dbConret))
+                if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(sLocalDeviceDBPath, null), out SQLiteConnection dbConret))
                 {
                     LogUtil.Error("DeviceInfo", "IsPeripheralDevice ConnectToDatabase fail");
                     return false;

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data.SQLite;
+using System.IO;
 
 namespace GvLoader.VGA
 {
@@ -28,7 +29,7 @@ namespace GvLoader.VGA
 
 
 
-                        if (!CommonUtil.SqliteUtil.ConnectToDatabase("device", out SQLiteConnection dbConret))
+                        if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(sLocalDeviceDBPath, null), out SQLiteConnection dbConret))
                         {
                             LogUtil.Error("DeviceInfo", "IsVGADevice ConnectToDatabase fail");
                             return false;

@@ -554,6 +554,7 @@ namespace ExtLIB_Loader_Lib
             catch (Exception E)
             {
                 Log_Fun.Save_to_Log("Load_Lib() Fail", E.Message + ":" + Class_name);
+                Tool_Fun.Reset_Current_Dir();
                 Result = null;
             }
 

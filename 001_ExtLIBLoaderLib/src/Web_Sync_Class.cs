@@ -200,7 +200,7 @@ namespace ExtLIB_Loader_Lib
                         if ((HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(verpath, localfile) != 0))
                         {
                             VerInfo App_ver_info = ReadIni2(localfile);
-                            if (App_ver_info.Name.CompareTo(MapObj.LIB) == 0)
+                            if (string.Compare(App_ver_info.Name, MapObj.LIB) == 0)
                             {
                                 webfile = dlurl + @"WELMELIO/" + MapObj.LIB + "/" + MapObj.LIB + "_" + App_ver_info.ver + ".exe";
 

@@ -71,8 +71,11 @@ namespace Security.Tests
             Publish("VGA", "1.1.0", 3000, 3000);
             Publish("IXTELIO_Notebook", "2.0.0", 100, 100);
             Publish("KB", "1.1.0", 3000, 2999);
+            // A module whose ver2.ini is an error page is left out; the others are still checked.
+            Publish("PAD", "1.0.0", 10, 10);
+            _server.Put("WELMELIO/PAD/ver2.ini", "<html>Server error</html>");
 
-            Dictionary<string, string> oDesp = Sync("VGA", "IXTELIO_Notebook", "KB");
+            Dictionary<string, string> oDesp = Sync("PAD", "VGA", "IXTELIO_Notebook", "KB");
 
             Assert.Equal(((int)Web_Sync_Function_SEL.Update_New_Version_Check).ToString(), oDesp["Fun_Sel"]);
             UpdateItemInfo oItem = Items(oDesp["Update_List"]).Single();

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace CoreFrame
 {
@@ -18,8 +19,8 @@ namespace CoreFrame
         /// <returns></returns>
         public static bool Common(string local, string obj, bool over, bool open)
         {
-            // Any exception below, such as a non-hex segment or a version with fewer parts, is
-            // swallowed, so the method then returns whatever result held, normally false.
+            // Any exception below, such as a non-hex segment, is swallowed, so the method then
+            // returns whatever result held, normally false.
             bool result = false;
             try
             {
@@ -31,8 +32,8 @@ namespace CoreFrame
                     {
 
                         // The online string (obj) sets the number of segments walked, and the
-                        // local string is indexed in step with it. If the local version has fewer
-                        // segments, the index throws, the catch runs and the result is false.
+                        // local string is indexed in step with it. A segment that the local
+                        // version lacks counts as 0.
                         string[] LocalNameVersion = obj.Split('.');
                         string[] ObjectNameVersion = local.Split('.');
                         for (int i = 0; i < LocalNameVersion.Length; i++)
@@ -40,7 +41,7 @@ namespace CoreFrame
                             // Segments are read as hex, so "1.0A.3" online against "1.9.3" local
                             // gives 0x0A = 10 > 9 at the second segment and returns true.
                             int NetVer = Convert.ToInt32(LocalNameVersion[i], 16);
-                            int LocalVer = Convert.ToInt32(ObjectNameVersion[i], 16);
+                            int LocalVer = i < ObjectNameVersion.Length ? Convert.ToInt32(ObjectNameVersion[i], 16) : 0;
                             if (NetVer > LocalVer)
                             {
                                 result = true;
@@ -110,18 +111,18 @@ namespace CoreFrame
             bool result = false, bios_result = false, ec_result = false;
             if (open)
             {
-                // The date parts are joined in the order they appear and read as a decimal number.
-                // For example "05/14/2021" becomes 05142021, which is 5142021. The comparison
-                // therefore follows the field order of the string, and both dates must have the
-                // same number of parts.
+                // The dates are month/day/year. The parts are joined year first, then month and
+                // day, and read as a decimal number. For example "05/14/2021" becomes 20210514.
+                // Both dates must have the same number of parts.
                 string[] date_versionLocal = date_Local.Split('/');
                 string[] date_versionNet = date_Net.Split('/');
 
                 string date_ver_Local = null, date_ver_Net = null;
                 for (int i = 0; i < date_versionLocal.Length; i++)
                 {
-                    date_ver_Local += date_versionLocal[i];
-                    date_ver_Net += date_versionNet[i];
+                    int field = (i + date_versionLocal.Length - 1) % date_versionLocal.Length;
+                    date_ver_Local += date_versionLocal[field];
+                    date_ver_Net += date_versionNet[field];
                 }
                 //日期转成数值进行比对
                 if (Convert.ToInt32(date_ver_Local) > Convert.ToInt32(date_ver_Net))
@@ -547,7 +548,7 @@ namespace CoreFrame
                         for (int i = 0; i < LocalNameVersion.Length; i++)
                         {
                             int NetVer = Convert.ToInt32(LocalNameVersion[i], 16);
-                            int LocalVer = Convert.ToInt32(ObjectNameVersion[i], 16);
+                            int LocalVer = i < ObjectNameVersion.Length ? Convert.ToInt32(ObjectNameVersion[i], 16) : 0;
                             if (NetVer > LocalVer)
                             {
                                 result = true;
@@ -620,11 +621,11 @@ namespace CoreFrame
                 {
                     if (open)
                     {
-                        // Only the last character of each SSD firmware string is compared, as a
-                        // single hex digit. For "…1" against "…3", 1 < 3 gives true. A non-hex
+                        // The hex digits that end each SSD firmware string are compared as one
+                        // number. For "…09" against "…10", 0x09 < 0x10 gives true. A non-hex
                         // last character throws, and the method returns false.
-                        int LocalNameVersion = Convert.ToInt32(local.Substring(local.Length - 1, 1), 16);
-                        int ObjectNameVersion = Convert.ToInt32(obj.Substring(obj.Length - 1, 1), 16);
+                        int LocalNameVersion = Convert.ToInt32(Regex.Match(local, "[0-9A-Fa-f]+$").Value, 16);
+                        int ObjectNameVersion = Convert.ToInt32(Regex.Match(obj, "[0-9A-Fa-f]+$").Value, 16);
 
                         if (LocalNameVersion > ObjectNameVersion)
                         {

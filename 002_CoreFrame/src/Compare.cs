@@ -19,12 +19,11 @@ namespace CoreFrame {
 					if (open) {
 						string[] seg_o = obj.Split('.');
 						string[] seg_l = local.Split('.');
-						// The loop runs over the segments of obj. If local has fewer segments,
-						// indexing throws and the result is false. Extra segments in local are
-						// ignored.
+						// The loop runs over the segments of obj. A segment that local lacks
+						// counts as 0. Extra segments in local are ignored.
 						for (int i = 0; i < seg_o.Length; i++) {
 							int int_o = Convert.ToInt32(seg_o[i], 16);
-							int int_l = Convert.ToInt32(seg_l[i], 16);
+							int int_l = i < seg_l.Length ? Convert.ToInt32(seg_l[i], 16) : 0;
 							if (int_o > int_l) {
 								converge = true;
 								break;
@@ -65,12 +64,13 @@ namespace CoreFrame {
 				string[] date_Net_collection = date_Net.Split('/');
 				string date_Local_change = null;
 				string date_Net_change = null;
-				// Date fields are joined in order and read as one decimal number, so "01/02/03"
-				// becomes 10203. This only orders correctly when both strings use the same field
-				// order and width. Results above Int32.MaxValue throw.
+				// Dates are month/day/year. The fields are joined year first, then month and day, and
+				// read as one decimal number, so "01/02/03" becomes 30102. This only orders correctly
+				// when both strings use the same width. Results above Int32.MaxValue throw.
 				for (int i = 0; i < date_Local_collection.Length; i++) {
-					date_Local_change += date_Local_collection[i];
-					date_Net_change += date_Net_collection[i];
+					int field = (i + date_Local_collection.Length - 1) % date_Local_collection.Length;
+					date_Local_change += date_Local_collection[field];
+					date_Net_change += date_Net_collection[field];
 				}
 				if (Convert.ToInt32(date_Local_change) > Convert.ToInt32(date_Net_change)) {
 					biosOK = over;
@@ -347,7 +347,7 @@ namespace CoreFrame {
 						string[] seg_l = local.Split('.');
 						for (int i = 0; i < seg_o.Length; i++) {
 							int int_o = Convert.ToInt32(seg_o[i], 16);
-							int int_l = Convert.ToInt32(seg_l[i], 16);
+							int int_l = i < seg_l.Length ? Convert.ToInt32(seg_l[i], 16) : 0;
 							if (int_o > int_l) {
 								converge = true;
 								break;

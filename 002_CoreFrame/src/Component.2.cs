@@ -219,14 +219,14 @@ namespace CoreFrame
 				string Lang = Helper.Get_System_Lang();
 				XDocument doc = XDocument.Load(link);
 				// Each child of the root "Item" element names one component key. Its child named
-				// after the system language holds the text.
+				// after the system language holds the text; a key without one is left out.
 				foreach (XElement element in doc.XPathSelectElements("/Item").Elements())
 				{
-					ItemName.Add(element.Name.ToString());
 					XName xName = element.Name;
 					XElement xElement = doc.Root.Element(xName);
 					if (xElement != null && xElement.Element(Lang) != null)
 					{
+						ItemName.Add(element.Name.ToString());
 						ItemValue.Add(xElement.Element(Lang).Value.Trim());
 					}
 				}
@@ -243,9 +243,9 @@ namespace CoreFrame
 		private static string DescriptionQuery(string val)
 		{
 			string Msg = null;
-			// ItemName is null until DescriptionProcess has run. CommonInfo runs it only on the V2
-			// or online V3 paths and the force-update path.
-			if (ItemName.Count != 0)
+			// ItemName is null until DescriptionProcess has run (CommonInfo runs it only on the V2
+			// or online V3 paths and the force-update path), and then there is no description.
+			if (ItemName != null && ItemName.Count != 0)
 			{
 				int Index = ItemName.IndexOf(val);
 				if (Index != -1)

@@ -137,13 +137,13 @@ namespace CoreFrame
                 XDocument doc = XDocument.Load(link);
                 // The root element must be named Item. Each child of it is one description key,
                 // such as "fw" or "igpu". The text used is taken from that child's sub-element
-                // named by the system language.
+                // named by the system language; a child without one is left out.
                 foreach (XElement xe in doc.XPathSelectElements("/Item").Elements())
                 {
-                    ItemName.Add(xe.Name.ToString());
                     var chd = doc.Root.Element(xe.Name);
                     if (chd != null && chd.Element(lang) != null)
                     {
+                        ItemName.Add(xe.Name.ToString());
                         ItemValue.Add(chd.Element(lang).Value.Trim());
                     }
                 }

@@ -13,7 +13,7 @@ namespace Security.Tests
         [InlineData("1.A.7", "1.A", true, true, false)]
         [InlineData("1.9", "1.A", false, false, false)]
         [InlineData(null, "1.A", false, false, true)]
-        [InlineData("1", "1.A", false, true, false)]
+        [InlineData("1", "1.A", false, true, true)]
         [InlineData("1.Z", "1.A", false, true, false)]
         public void Common_ComparesHexSegments(string local, string online, bool over, bool open, bool expected)
         {
@@ -68,6 +68,7 @@ namespace Security.Tests
         [InlineData("01/01/2023", "02/01/2023", "1.0.0512", "1.0.0512", false, true)]
         [InlineData("02/01/2023", "01/01/2023", "1.0.0512", "1.0.0512", false, false)]
         [InlineData("02/01/2023", "01/01/2023", "1.0.0512", "1.0.0512", true, true)]
+        [InlineData("12/15/2026", "01/10/2027", "1.0.0512", "1.0.0512", false, true)]
         [InlineData("01/01/2023", "01/01/2023", "1.0.0512", "1.0.0513", false, true)]
         [InlineData("01/01/2023", "01/01/2023", "1.0.0513", "1.0.0512", true, false)]
         [InlineData("01/01/2023", "01/01/2023", "1.0.R05T2", "1.0.06", false, true)]

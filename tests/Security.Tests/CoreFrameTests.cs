@@ -88,7 +88,7 @@ namespace Security.Tests
         public void CommonInfo_EcKit_LoadsTheModelsListDescriptionsAndDisks()
         {
             Device(Raid + "&CC_0104");
-            Write("CoreFrame/Description.xml", "<Item><fw><en-US>F</en-US></fw><chipset><de-DE>X</de-DE><en-US> About </en-US></chipset></Item>");
+            Write("CoreFrame/Description.xml", "<Item><fw><en-US>F</en-US></fw><igpu><de-DE>G</de-DE></igpu><chipset><de-DE>X</de-DE><en-US> About </en-US></chipset></Item>");
             Load("<switch>1</switch>" + El("chipset", Entry("")));
 
             Assert.Equal("P86VE", Component.Name);

@@ -18,8 +18,8 @@ namespace GvLoader
         {
             DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             byte[] inputByteArray = Encoding.Default.GetBytes(str);
-            des.Key = ASCIIEncoding.ASCII.GetBytes(sKey);        // 建立加密對象的密钥和偏移量
-            des.IV = ASCIIEncoding.ASCII.GetBytes(sKey);
+            des.Key = Encoding.ASCII.GetBytes(sKey);        // 建立加密對象的密钥和偏移量
+            des.IV = Encoding.ASCII.GetBytes(sKey);
             using (des)
             using (ICryptoTransform transform = des.CreateEncryptor())
             using (var ms = new MemoryStream())
@@ -37,8 +37,8 @@ namespace GvLoader
         {
             DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             byte[] inputByteArray = Convert.FromBase64String(pToDecrypt);     //Put the input string into the byte array
-            des.Key = ASCIIEncoding.ASCII.GetBytes(sKey);     //建立加密對象的密钥和偏移量
-            des.IV = ASCIIEncoding.ASCII.GetBytes(sKey);
+            des.Key = Encoding.ASCII.GetBytes(sKey);     //建立加密對象的密钥和偏移量
+            des.IV = Encoding.ASCII.GetBytes(sKey);
             using (des)
             using (ICryptoTransform transform = des.CreateDecryptor())
             using (var ms = new MemoryStream())

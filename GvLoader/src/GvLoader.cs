@@ -18,7 +18,7 @@ namespace GvLoader
         /// Set after the first refresh attempt, whether it succeeded or not, so later calls never
         /// retry the download.
         /// </summary>
-        private static bool isDownloadDeviceIni = false;
+        private static bool isDownloadDeviceDB = false;
         /// <summary>
         /// The default value (year 1) means "not yet read", and only then is the file age measured.
         /// </summary>
@@ -28,7 +28,7 @@ namespace GvLoader
         {
             try
             {
-                bool bGetConnectedState = false;
+                bool bResult = false;
                 int iTimeRes = 0;
                 try
                 {
@@ -42,7 +42,7 @@ namespace GvLoader
                         iTimeRes = DateTime.Now.Subtract(timeLastWriteTime).Days;
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
 
@@ -50,12 +50,12 @@ namespace GvLoader
                 int iNet = 0;
                 // Days truncates toward zero, so the database must be at least two full days old
                 // before a download is tried.
-                if (iTimeRes > 1 && CommonUtil.InvokeDll.InternetGetConnectedState(ref iNet, 0) && !isDownloadDeviceIni)
+                if (iTimeRes > 1 && CommonUtil.InvokeDll.InternetGetConnectedState(ref iNet, 0) && !isDownloadDeviceDB)
                 {
                     // Downloads into WebDevice.db first, so a failed download leaves device.db
                     // untouched.
-                    bGetConnectedState = DownLoadDB(WebDeviceDBPath);
-                    if (!bGetConnectedState)
+                    bResult = DownLoadDB(WebDeviceDBPath);
+                    if (!bResult)
                     {
                         LogUtil.Info("GvLoader", "DownLoadIni fail");
                     }
@@ -66,35 +66,35 @@ namespace GvLoader
                             File.Copy(WebDeviceDBPath, LocalDeviceDBPath, true);
                             File.Delete(WebDeviceDBPath);
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                         }
                     }
-                    isDownloadDeviceIni = true;
+                    isDownloadDeviceDB = true;
                 }
 
                 // Upper-casing lets the tag searches and the key slicing match ids written in any
                 // case.
                 HardwareId = HardwareId.ToUpper();
-                bool bIsVGA = HardwareId.IndexOf("PCI\\") > -1 ? true : false;
-                bool bIsPeripheral = HardwareId.IndexOf("HID\\") > -1 ? true : false;
+                bool bIsVGA = HardwareId.IndexOf("PCI\\") > -1;
+                bool bIsPeripheral = HardwareId.IndexOf("HID\\") > -1;
                 // If the id contains neither PCI\ nor HID\, this returns false and Library keeps
                 // the value the caller passed.
                 if (File.Exists(LocalDeviceDBPath))
                 {
                     if (bIsVGA == true)
                     {
-                        bGetConnectedState = VGA.DeviceInfo.IsVGADevice(HardwareId, LocalDeviceDBPath, ref Library);
+                        bResult = VGA.DeviceInfo.IsVGADevice(HardwareId, LocalDeviceDBPath, ref Library);
                     }
 
                     // An id containing both tags ends with the peripheral result, because this
                     // check runs second.
                     if (bIsPeripheral == true)
                     {
-                        bGetConnectedState = Peripheral.DeviceInfo.IsPeripheralDevice(HardwareId, IsPlugIn, LocalDeviceDBPath, ref Library);
+                        bResult = Peripheral.DeviceInfo.IsPeripheralDevice(HardwareId, IsPlugIn, LocalDeviceDBPath, ref Library);
                     }
 
-                    return bGetConnectedState;
+                    return bResult;
                 }
                 else
                 {
@@ -127,27 +127,27 @@ namespace GvLoader
 
                 if (File.Exists(LocalDeviceDBPath))
                 {
-                    if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(LocalDeviceDBPath, null), out SQLiteConnection dbConret))
+                    if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(LocalDeviceDBPath, null), out SQLiteConnection dbConnection))
                     {
                         LogUtil.Error("GvLoader", "GetVGAModelInfo ConnectToDatabase fail");
                         return false;
                     }
-                    string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConret, "devicelist", "info");
+                    string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConnection, "devicelist", "info");
 
-                    CommonUtil.SqliteUtil.CloseDatabase(dbConret);
+                    CommonUtil.SqliteUtil.CloseDatabase(dbConnection);
 
-                    JObject sDeviceJsonDB = JObject.Parse(sDeviceInfoText);
+                    JObject oDeviceJsonDB = JObject.Parse(sDeviceInfoText);
 
-                    if (sDeviceJsonDB.Property(sKey) == null || sDeviceJsonDB.Property(sKey).ToString() == "")
+                    if (oDeviceJsonDB.Property(sKey) == null || oDeviceJsonDB.Property(sKey).ToString() == "")
                     {
                         return false;
                     }
 
-                    JObject sDeviceObject = JObject.Parse(sDeviceJsonDB[sKey].ToString());
+                    JObject oDeviceObject = JObject.Parse(oDeviceJsonDB[sKey].ToString());
 
 
-                    ModelName = sDeviceObject["ModelName"].ToString();
-                    ModelVersion = sDeviceObject["Version"].ToString();
+                    ModelName = oDeviceObject["ModelName"].ToString();
+                    ModelVersion = oDeviceObject["Version"].ToString();
                     if (!string.IsNullOrEmpty(ModelName) && !string.IsNullOrEmpty(ModelVersion))
                     {
                         return true;
@@ -180,31 +180,31 @@ namespace GvLoader
 
                 if (File.Exists(LocalDeviceDBPath))
                 {
-                    if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(LocalDeviceDBPath, null), out SQLiteConnection dbConret))
+                    if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(LocalDeviceDBPath, null), out SQLiteConnection dbConnection))
                     {
                         LogUtil.Error("GvLoader", "GetPeripheralModelInfo ConnectToDatabase fail");
                         return false;
                     }
-                    string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConret, "devicelist", "info");
+                    string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConnection, "devicelist", "info");
 
-                    CommonUtil.SqliteUtil.CloseDatabase(dbConret);
+                    CommonUtil.SqliteUtil.CloseDatabase(dbConnection);
 
-                    JObject sDeviceJsonDB = JObject.Parse(sDeviceInfoText);
+                    JObject oDeviceJsonDB = JObject.Parse(sDeviceInfoText);
 
-                    if (sDeviceJsonDB.Property(sKey) == null || sDeviceJsonDB.Property(sKey).ToString() == "")
+                    if (oDeviceJsonDB.Property(sKey) == null || oDeviceJsonDB.Property(sKey).ToString() == "")
                     {
                         return false;
                     }
 
-                    JObject sDeviceObject = JObject.Parse(sDeviceJsonDB[sKey].ToString());
+                    JObject oDeviceObject = JObject.Parse(oDeviceJsonDB[sKey].ToString());
 
-                    ModelName = sDeviceObject["ModelName"].ToString();
+                    ModelName = oDeviceObject["ModelName"].ToString();
                     // A non-numeric DeviceType throws here, and the catch turns it into false.
-                    deviceType = Convert.ToInt32(sDeviceObject["DeviceType"].ToString());
+                    deviceType = Convert.ToInt32(oDeviceObject["DeviceType"].ToString());
                     if (!string.IsNullOrEmpty(ModelName) && deviceType > -1)
                     {
-                        if (deviceType == Convert.ToInt32(Peripheral.DEVICE_TYPE.KEYBOARD) || deviceType == Convert.ToInt32(Peripheral.DEVICE_TYPE.MOUSE))
-                            ReportId = sDeviceObject["Report"].ToString();
+                        if (deviceType == (int)Peripheral.DEVICE_TYPE.KEYBOARD || deviceType == (int)Peripheral.DEVICE_TYPE.MOUSE)
+                            ReportId = oDeviceObject["Report"].ToString();
                         return true;
                     }
 
@@ -225,7 +225,7 @@ namespace GvLoader
         /// <summary>
         /// Tries the primary server, then the mirror once. Returns false only when both fail.
         /// </summary>
-        private static bool DownLoadDB(string sDeviceIniPath)
+        private static bool DownLoadDB(string sDeviceDBPath)
         {
             // The Unix-seconds query value makes each request URL differ, so caches are not
             // expected to serve an older copy.
@@ -234,7 +234,7 @@ namespace GvLoader
             {
                 using (CommonUtil.WebClientUtil oDownloadTool = new CommonUtil.WebClientUtil(10000))
                 {
-                    oDownloadTool.DownloadFile(sUrl, sDeviceIniPath);
+                    oDownloadTool.DownloadFile(sUrl, sDeviceDBPath);
                 }
                 return true;
             }
@@ -245,7 +245,7 @@ namespace GvLoader
                     sUrl = (ConfigurationManager.AppSettings["GvLoader.DeviceDbMirrorUrl"] ?? @"https://download-mirror.example/FileList/Swhttp/LiveUpdate4/GvLoader/device.db") + "?t=" + GetTimeStamp();
                     using (CommonUtil.WebClientUtil oDownloadTool = new CommonUtil.WebClientUtil(10000))
                     {
-                        oDownloadTool.DownloadFile(sUrl, sDeviceIniPath);
+                        oDownloadTool.DownloadFile(sUrl, sDeviceDBPath);
                     }
 
                     return true;

@@ -22,30 +22,30 @@ namespace GvLoader.CommonUtil
             }
         }
 
-        public static bool ConnectToDatabase(string sDataBaseName, out SQLiteConnection m_dbConnection)
+        public static bool ConnectToDatabase(string sDataBaseName, out SQLiteConnection dbConnection)
         {
             try
             {
                 // On failure the out connection is null, so callers must check the return value
                 // before using it.
-                m_dbConnection = new SQLiteConnection("Data Source=" + sDataBaseName + ".db;Version=3;");
-                m_dbConnection.Open();
+                dbConnection = new SQLiteConnection("Data Source=" + sDataBaseName + ".db;Version=3;");
+                dbConnection.Open();
                 return true;
             }
             catch (System.Exception e)
             {
                 LogUtil.Error("GvLoader", "SqliteUtil ConnectToDatabase fail:" + e.Message);
-                m_dbConnection = null;
+                dbConnection = null;
                 return false;
             }
         }
 
-        public static void CloseDatabase(SQLiteConnection m_dbConnection)
+        public static void CloseDatabase(SQLiteConnection dbConnection)
         {
             try
             {
                 // A null connection throws here, and the error is only logged.
-                m_dbConnection.Close();
+                dbConnection.Close();
             }
             catch (System.Exception e)
             {
@@ -54,7 +54,7 @@ namespace GvLoader.CommonUtil
             }
         }
 
-        public static bool CreateTable(SQLiteConnection m_dbConnection, string sTableName, string sColumnInfo)
+        public static bool CreateTable(SQLiteConnection dbConnection, string sTableName, string sColumnInfo)
         {
             try
             {
@@ -63,7 +63,7 @@ namespace GvLoader.CommonUtil
                 // Table and column names go into the SQL text as given; only FillTable's inserted
                 // value is bound as a parameter.
                 string Createsql = "create table if not exists "+ sTableName + " (" + sColumnInfo + ")";
-                sqlite_cmd = new SQLiteCommand(Createsql, m_dbConnection);
+                sqlite_cmd = new SQLiteCommand(Createsql, dbConnection);
                 sqlite_cmd.ExecuteNonQuery();
                 return true;
             }
@@ -78,11 +78,11 @@ namespace GvLoader.CommonUtil
         /// <summary>
         /// Exceptions are not caught here and reach the caller.
         /// </summary>
-        public static void FillTable(SQLiteConnection m_dbConnection, string sTableName, string sColumnName, string sInfoText)
+        public static void FillTable(SQLiteConnection dbConnection, string sTableName, string sColumnName, string sInfoText)
         {
             SQLiteCommand sqlite_cmd;
             string sCmdString = "insert into "+ sTableName+" ("+ sColumnName + ") values (@info)";
-            sqlite_cmd = new SQLiteCommand(sCmdString, m_dbConnection);
+            sqlite_cmd = new SQLiteCommand(sCmdString, dbConnection);
             sqlite_cmd.Parameters.AddWithValue("@info", sInfoText);
             sqlite_cmd.ExecuteNonQuery();
         }
@@ -91,7 +91,7 @@ namespace GvLoader.CommonUtil
         /// Returns the column from the last row read. An empty table yields "", which JObject.Parse
         /// rejects in the callers.
         /// </summary>
-        public static string ReadInfo(SQLiteConnection m_dbConnection, string sTableName, string sColumnName)
+        public static string ReadInfo(SQLiteConnection dbConnection, string sTableName, string sColumnName)
         {
             string sql;
             SQLiteCommand command;
@@ -100,7 +100,7 @@ namespace GvLoader.CommonUtil
 
 
             sql = "select * from " + sTableName;
-            command = new SQLiteCommand(sql, m_dbConnection);
+            command = new SQLiteCommand(sql, dbConnection);
             reader = command.ExecuteReader();
 
             while (reader.Read())

@@ -12,42 +12,43 @@ namespace GvLoader.Peripheral
         /// from DeviceType.
         /// </summary>
         public static bool IsPeripheralDevice(string sHardwareId, bool IsPlugIn, string sLocalDeviceDBPath, ref string sLibraryName)
-        {try
+        {
+            try
             {
 
-                    // For HID\VID_ABCD&PID_EF01 the key is "ABCD_EF01". A missing tag slices from
-                    // index 3 rather than throwing.
-                    string vid = sHardwareId.Substring(sHardwareId.IndexOf("VID_") + 4, 4);
-                    string pid = sHardwareId.Substring(sHardwareId.IndexOf("PID_") + 4, 4);
+                // For HID\VID_ABCD&PID_EF01 the key is "ABCD_EF01". A missing tag slices from
+                // index 3 rather than throwing.
+                string vid = sHardwareId.Substring(sHardwareId.IndexOf("VID_") + 4, 4);
+                string pid = sHardwareId.Substring(sHardwareId.IndexOf("PID_") + 4, 4);
                 string sKey = (vid + "_" + pid);
 
-                if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(sLocalDeviceDBPath, null), out SQLiteConnection dbConret))
+                if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(sLocalDeviceDBPath, null), out SQLiteConnection dbConnection))
                 {
                     LogUtil.Error("DeviceInfo", "IsPeripheralDevice ConnectToDatabase fail");
                     return false;
                 }
-                string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConret, "devicelist", "info");
+                string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConnection, "devicelist", "info");
 
-                CommonUtil.SqliteUtil.CloseDatabase(dbConret);
+                CommonUtil.SqliteUtil.CloseDatabase(dbConnection);
 
-                JObject sDeviceJsonDB = JObject.Parse(sDeviceInfoText);
+                JObject oDeviceJsonDB = JObject.Parse(sDeviceInfoText);
 
-                        if (sDeviceJsonDB.Property(sKey) == null || sDeviceJsonDB.Property(sKey).ToString() == "")
-                        {
-                            return false;
-                        }
+                if (oDeviceJsonDB.Property(sKey) == null || oDeviceJsonDB.Property(sKey).ToString() == "")
+                {
+                    return false;
+                }
 
-                        JObject sDeviceObject = JObject.Parse(sDeviceJsonDB[sKey].ToString());
+                JObject oDeviceObject = JObject.Parse(oDeviceJsonDB[sKey].ToString());
 
 
-                string ModelName = sDeviceObject["ModelName"].ToString();
+                string ModelName = oDeviceObject["ModelName"].ToString();
                 if (!string.IsNullOrEmpty(ModelName))
                 {
                     LogUtil.Info("GvLoader", "Check HardwareId Success:" + sHardwareId);
 
                     // A non-numeric DeviceType throws and becomes false in the catch. Headsets and
                     // chassis share one controller.
-                    switch ((DEVICE_TYPE)Convert.ToInt32(sDeviceObject["DeviceType"].ToString()))
+                    switch ((DEVICE_TYPE)Convert.ToInt32(oDeviceObject["DeviceType"].ToString()))
                     {
                         case DEVICE_TYPE.KEYBOARD:
                             sLibraryName = "ucKeyboard.Kb_Controler";
@@ -70,14 +71,14 @@ namespace GvLoader.Peripheral
                         case DEVICE_TYPE.GAMEBOX:
                             sLibraryName = "ucVga.Vga_Controler";
                             return true;
-                    // MOUSEPAD and any unlisted number still return true, but sLibraryName keeps
-                    // the value the caller passed.
-                    default:
+                        // MOUSEPAD and any unlisted number still return true, but sLibraryName keeps
+                        // the value the caller passed.
+                        default:
                             return true;
                     }
                 }
-                
-               
+
+
 
                 return false;
             }
@@ -88,9 +89,10 @@ namespace GvLoader.Peripheral
             }
         }
     }
-        /// <summary>
-        /// Stored DeviceType numbers map by position, KEYBOARD 0 through COOLER 7. Reordering or
-        /// inserting members changes which controller a device gets.
-        /// </summary>
-        enum DEVICE_TYPE { KEYBOARD, MOUSE, HEADSET, POWER, CHASSIS, GAMEBOX, MOUSEPAD, COOLER };
-    }
+
+    /// <summary>
+    /// Stored DeviceType numbers map by position, KEYBOARD 0 through COOLER 7. Reordering or
+    /// inserting members changes which controller a device gets.
+    /// </summary>
+    enum DEVICE_TYPE { KEYBOARD, MOUSE, HEADSET, POWER, CHASSIS, GAMEBOX, MOUSEPAD, COOLER };
+}

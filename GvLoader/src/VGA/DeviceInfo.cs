@@ -15,7 +15,6 @@ namespace GvLoader.VGA
         {
             try
             {
-            {   
                 // IndexOf finds the "SYS_" inside "SUBSYS_", and +4 and +8 take its two halves.
                 // For PCI\VEN_AAAA&DEV_BBBB&SUBSYS_CCCCDDDD the key becomes AAAA_DDDD_CCCC_BBBB.
                 // If a tag is absent, IndexOf gives -1 and the slice starts near the beginning of
@@ -24,45 +23,44 @@ namespace GvLoader.VGA
                 string sAdapterSSID = sHardwareId.Substring(sHardwareId.IndexOf("SYS_") + 8, 4);
                 string sSVID = sHardwareId.Substring(sHardwareId.IndexOf("SYS_") + 4, 4);
                 string sAdapterDID = sHardwareId.Substring(sHardwareId.IndexOf("DEV_") + 4, 4);
-                
-                    string sKey = (sAdapterVID + "_" + sAdapterSSID + "_" + sSVID + "_" + sAdapterDID);
+
+                string sKey = (sAdapterVID + "_" + sAdapterSSID + "_" + sSVID + "_" + sAdapterDID);
 
 
 
-                        if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(sLocalDeviceDBPath, null), out SQLiteConnection dbConret))
-                        {
-                            LogUtil.Error("DeviceInfo", "IsVGADevice ConnectToDatabase fail");
-                            return false;
-                        }
-                        string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConret, "devicelist", "info");
+                if (!CommonUtil.SqliteUtil.ConnectToDatabase(Path.ChangeExtension(sLocalDeviceDBPath, null), out SQLiteConnection dbConnection))
+                {
+                    LogUtil.Error("DeviceInfo", "IsVGADevice ConnectToDatabase fail");
+                    return false;
+                }
+                string sDeviceInfoText = CommonUtil.SqliteUtil.ReadInfo(dbConnection, "devicelist", "info");
 
-                        CommonUtil.SqliteUtil.CloseDatabase(dbConret);
-
-
-                        JObject sDeviceJsonDB = JObject.Parse(sDeviceInfoText);
-
-                        if (sDeviceJsonDB.Property(sKey) == null || sDeviceJsonDB.Property(sKey).ToString() == "")
-                        {
-                            return false;
-                        }
-
-                        JObject sDeviceObject = JObject.Parse(sDeviceJsonDB[sKey].ToString());
+                CommonUtil.SqliteUtil.CloseDatabase(dbConnection);
 
 
-                        string ModelName = sDeviceObject["ModelName"].ToString();
-                        string Version = sDeviceObject["Version"].ToString();
-                        if (!string.IsNullOrEmpty(ModelName) && !string.IsNullOrEmpty(Version))
-                        {
-                            LogUtil.Info("GvLoader", "Check HardwareId Success:" + sHardwareId);
+                JObject oDeviceJsonDB = JObject.Parse(sDeviceInfoText);
 
-                            sLibraryName = "ucVga.Vga_Controler";
-                        return true;
-                    }
+                if (oDeviceJsonDB.Property(sKey) == null || oDeviceJsonDB.Property(sKey).ToString() == "")
+                {
+                    return false;
+                }
+
+                JObject oDeviceObject = JObject.Parse(oDeviceJsonDB[sKey].ToString());
+
+
+                string ModelName = oDeviceObject["ModelName"].ToString();
+                string Version = oDeviceObject["Version"].ToString();
+                if (!string.IsNullOrEmpty(ModelName) && !string.IsNullOrEmpty(Version))
+                {
+                    LogUtil.Info("GvLoader", "Check HardwareId Success:" + sHardwareId);
+
+                    sLibraryName = "ucVga.Vga_Controler";
+                    return true;
+                }
 
 
 
                 return false;
-            }
             }
             catch (Exception e)
             {
@@ -70,6 +68,6 @@ namespace GvLoader.VGA
                 return false;
             }
         }
-        
+
     }
 }

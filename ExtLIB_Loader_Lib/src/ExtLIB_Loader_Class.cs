@@ -88,7 +88,7 @@ namespace ExtLIB_Loader_Lib
 
                     // Hotkeys are bound to the host window handle, so this must run after that
                     // window exists.
-                    var Register_Hotkey_info = Temp_UserControl.GetType().GetMethod("Register_Hotkey");
+                    var Register_Hotkey_info = UI_obj_Type.GetMethod("Register_Hotkey");
                     if (Register_Hotkey_info != null)
                     {
                         Register_Hotkey_info.Invoke(Temp_UserControl, new object[] { Window_Handle });

@@ -33,7 +33,7 @@ namespace ExtLIB_Loader_Lib
         /// so each device keeps one entry pointing at the control's current SyncRGB delegate.
         /// </summary>
         public static bool Set_Sync_Fun(UserControl_Obj_Class Temp_User_Control,
-                                        Device_Capability_Desp Temp_Devcie_But,
+                                        Device_Capability_Desp Temp_Device_Desp,
                                         ref List<Device_Sync_Info> RGB_Sync_Fun_List)
         {
             bool Result = false;
@@ -42,15 +42,15 @@ namespace ExtLIB_Loader_Lib
             {
                 if (Temp_User_Control != null)
                 {
-                    Device_Sync_Info TempSync_Fun = Find_Rgb_Sync_Fun(Temp_Devcie_But, RGB_Sync_Fun_List);
+                    Device_Sync_Info TempSync_Fun = Find_Rgb_Sync_Fun(Temp_Device_Desp, RGB_Sync_Fun_List);
 
                     // A new entry is always flagged for light sync; an existing entry keeps its
                     // flags and only swaps the callback.
                     if (TempSync_Fun == null)
                     {
                         TempSync_Fun = new Device_Sync_Info();
-                        TempSync_Fun.Device_Category_ID = (Category_ID_Enum)Temp_Devcie_But.Device_Category_ID;
-                        TempSync_Fun.Device_ID = Temp_Devcie_But.Device_ID;
+                        TempSync_Fun.Device_Category_ID = (Category_ID_Enum)Temp_Device_Desp.Device_Category_ID;
+                        TempSync_Fun.Device_ID = Temp_Device_Desp.Device_ID;
                         TempSync_Fun.Support_Flag = Capability_Keys.CAP_SYNC_LIGHT;
                         TempSync_Fun.syncRGB = Temp_User_Control.ucSyncRGB;
                         RGB_Sync_Fun_List.Add(TempSync_Fun);
@@ -75,7 +75,7 @@ namespace ExtLIB_Loader_Lib
         /// <summary>
         /// Finds the entry matching both category and device ID, or returns null when none matches.
         /// </summary>
-        public static Device_Sync_Info Find_Rgb_Sync_Fun(Device_Capability_Desp Temp_Devcie_But, List<Device_Sync_Info> RGB_Sync_Fun_List)
+        public static Device_Sync_Info Find_Rgb_Sync_Fun(Device_Capability_Desp Temp_Device_Desp, List<Device_Sync_Info> RGB_Sync_Fun_List)
         {
             Device_Sync_Info Result = null;
 
@@ -83,9 +83,9 @@ namespace ExtLIB_Loader_Lib
             {
                 foreach (var X in RGB_Sync_Fun_List)
                 {
-                    if ((int)X.Device_Category_ID == Temp_Devcie_But.Device_Category_ID)
+                    if ((int)X.Device_Category_ID == Temp_Device_Desp.Device_Category_ID)
                     {
-                        if (X.Device_ID == Temp_Devcie_But.Device_ID)
+                        if (X.Device_ID == Temp_Device_Desp.Device_ID)
                         {
                             return X;
                         }

@@ -89,14 +89,14 @@ namespace ExtLIB_Loader_Lib
             int FUN_SEL = 0;
             try
             {
-                Web_Sync_Args_CLass AA = (Web_Sync_Args_CLass)Thread_Args;
-                FUN_SEL = AA.Fun_Sel;
-                this.Lib_Class_List = AA.Lib_List;
+                Web_Sync_Args_CLass Args = (Web_Sync_Args_CLass)Thread_Args;
+                FUN_SEL = Args.Fun_Sel;
+                this.Lib_Class_List = Args.Lib_List;
 
                 //fetch DL-lib information
                 Web_Sync_OK = false;
                 Log_Fun.Save_to_Log("[MSG 007]", "Start_Web_Sync:Get lib info from WEB");
-                string ver_path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Lib\\ver2.ini");
+                string ver_path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lib\\ver2.ini");
                 int iret = HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(Download_Lib_Class.Get_DL_Server_Addr() + "/WELMELIO/ver2.ini", ver_path);
                 this.Map_Obj = new List<Download_Lib_Map_Class>();
                 if (iret > 0)
@@ -109,7 +109,7 @@ namespace ExtLIB_Loader_Lib
                             Log_Fun.Save_to_Log("[MSG 007]", "Start_Web_Sync:Get Download_Lib_Map_Class from Json string " + s);
                             if (Temp_Obj != null)
                             {
-                                if (this.Map_Obj.FindIndex(X => X.Class_name.CompareTo(Temp_Obj.Class_name) == 0) == (-1))
+                                if (this.Map_Obj.FindIndex(X => X.Class_name.CompareTo(Temp_Obj.Class_name) == 0) == -1)
                                 {
                                     this.Map_Obj.Add(Temp_Obj);
                                 }
@@ -163,7 +163,6 @@ namespace ExtLIB_Loader_Lib
                 DCD.Device_Category_ID = (int)Category_ID_Enum.Null_Category;
                 DCD.Device_ID = 0;
                 DCD.Device_Desp_Name = "LIB Update";
-                DCD.Ext_Desp = new Dictionary<string, string>();
                 DCD.Ext_Desp = Get_Update_Info_Json_String(ref this.Update_List);
                 DCD.Ext_Desp.Add("Fun_Sel", Fun_Sel.ToString());
                 DEV_CAP_LIST.Add(DCD);
@@ -196,7 +195,7 @@ namespace ExtLIB_Loader_Lib
                     if (MapObj != null)
                     {
                         string verpath = dlurl + @"WELMELIO/" + MapObj.LIB + "/ver2.ini";
-                        localfile = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"Lib\Download\" + MapObj.Class_name + @"_ver2.ini");
+                        localfile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Lib\Download\" + MapObj.Class_name + @"_ver2.ini");
                         if ((HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(verpath, localfile) != 0))
                         {
                             VerInfo App_ver_info = ReadIni2(localfile);
@@ -288,78 +287,78 @@ namespace ExtLIB_Loader_Lib
             string SizeStr = "";
             if (Size_Byte > (1024 * 1024))
             {
-                SizeStr = ((Size_Byte) / (1024 * 1024)).ToString() + "MB";
+                SizeStr = (Size_Byte / (1024 * 1024)).ToString() + "MB";
             } else if (Size_Byte > 1024) {
 
-                SizeStr = ((Size_Byte) / (1024)).ToString() + "KB";
+                SizeStr = (Size_Byte / 1024).ToString() + "KB";
             }
             else
             {
-                SizeStr = (Size_Byte).ToString() + "Byte";
+                SizeStr = Size_Byte.ToString() + "Byte";
             }
 
             return SizeStr;
         }
 
-        private bool Check_Version(string NVERSION, string CVERSION)
+        private bool Check_Version(string New_Version, string Current_Version)
         {
-            bool B = false;
+            bool Result = false;
             try
             {
-                string[] NUMS;
-                string[] NUMC;
+                string[] New_Parts;
+                string[] Current_Parts;
 
-                NUMS = NVERSION.Split('.');
-                NUMC = CVERSION.Split('.');
-                int a1;
-                int b1;
+                New_Parts = New_Version.Split('.');
+                Current_Parts = Current_Version.Split('.');
+                int New_Num;
+                int Current_Num;
 
-                int AA = 0;
-                int BB = 0;
-                int CC = 0;
-                int DD = 0;
+                int Current_Major = 0;
+                int Current_Minor = 0;
+                int Current_Build = 0;
+                int Current_Revision = 0;
 
-                int aa = 0;
-                int bb = 0;
-                int cc = 0;
-                int dd = 0;
+                int New_Major = 0;
+                int New_Minor = 0;
+                int New_Build = 0;
+                int New_Revision = 0;
 
-                if (NUMS.Length != NUMC.Length)
+                if (New_Parts.Length != Current_Parts.Length)
                 {
-                    if (CVERSION.CompareTo("N/A") == 0)
+                    if (Current_Version.CompareTo("N/A") == 0)
                     {
-                        B = true;
+                        Result = true;
                     }
                     else
                     {
-                        B = false;
+                        Result = false;
                     }
 
                 }
                 else
                 {
-                    for (int i = 0; i < NUMS.Length; i++)
+                    for (int i = 0; i < New_Parts.Length; i++)
                     {
-                        if (int.TryParse(NUMS[i], out a1) && int.TryParse(NUMC[i], out b1))
+                        if (int.TryParse(New_Parts[i], out New_Num) && int.TryParse(Current_Parts[i], out Current_Num))
                         {
 
                             switch (i)
                             {
                                 case 0:
-                                    aa = a1;
-                                    AA = b1;
+                                    New_Major = New_Num;
+                                    Current_Major = Current_Num;
                                     break;
                                 case 1:
-                                    bb = a1;
-                                    BB = b1;
+                                    New_Minor = New_Num;
+                                    Current_Minor = Current_Num;
                                     break;
                                 case 2:
-                                    cc = a1;
-                                    CC = b1;
+                                    New_Build = New_Num;
+                                    Current_Build = Current_Num;
                                     break;
                                 case 3:
-                                    dd = a1;
-                                    DD = b1;
+                                    New_Revision = New_Num;
+                                    Current_Revision = Current_Num;
                                     break;
                                 default:
                                     break;
@@ -370,22 +369,22 @@ namespace ExtLIB_Loader_Lib
                     }
 
 
-                    System.Version versionS = new System.Version(aa, bb, cc, dd);
-                    System.Version versionC = new System.Version(AA, BB, CC, DD);
+                    Version New_Ver = new Version(New_Major, New_Minor, New_Build, New_Revision);
+                    Version Current_Ver = new Version(Current_Major, Current_Minor, Current_Build, Current_Revision);
 
-                    if (versionS.CompareTo(versionC) > 0)
+                    if (New_Ver.CompareTo(Current_Ver) > 0)
                     {
                         //get more newer
-                        B = true;
+                        Result = true;
                     }
 
                 }
             }
             catch (Exception)
             {
-                B = false;
+                Result = false;
             }
-            return B;
+            return Result;
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace CoreFrame {
 		/// error is swallowed and returns false.
 		/// </summary>
 		public static bool Common(string local, string obj, bool over, bool open) {
-			bool converge = false;
+			bool result = false;
 			try {
 				if (local != null) {
 					if (open) {
@@ -25,29 +25,29 @@ namespace CoreFrame {
 							int int_o = Convert.ToInt32(seg_o[i], 16);
 							int int_l = i < seg_l.Length ? Convert.ToInt32(seg_l[i], 16) : 0;
 							if (int_o > int_l) {
-								converge = true;
+								result = true;
 								break;
 							}
 							else if (int_o < int_l) {
-								converge = over;
+								result = over;
 								break;
 							}
 							else if (i == seg_o.Length - 1 && int_o == int_l) {
-								converge = false;
+								result = false;
 								break;
 							}
 						}
 					}
 					else if (!open) {
-						converge = false;
+						result = false;
 					}
 				}
 				else if (local == null) {
-					converge = true;
+					result = true;
 				}
 			}
-			catch {; }
-			return converge;
+			catch { }
+			return result;
 		}
 
 
@@ -56,7 +56,7 @@ namespace CoreFrame {
 		/// input throws to the caller.
 		/// </summary>
 		public static bool IsFirmwareNewer(string date_Local, string date_Net, string bios_ver_Local, string bios_ver_Net, string ec_ver_Local, string ec_ver_Net, bool over, bool open) {
-			bool converge = false;
+			bool result = false;
 			bool biosOK = false;
 			bool ecOK = false;
 			if (open) {
@@ -154,7 +154,7 @@ namespace CoreFrame {
 									biosOK = true;
 								}
 							}
-							catch {; }
+							catch { }
 						}
 					}
 					else {
@@ -170,10 +170,10 @@ namespace CoreFrame {
 					// EC compare.
 					if (ec_ver_Local.Substring(0, 1) == "R" && ec_ver_Net.Substring(0, 1) == "R") {
 						if (ec_ver_Local.Contains("T") && ec_ver_Net.Contains("T")) {
-							int o_Local = ec_ver_Net.IndexOf("T");
-							int o_Net = ec_ver_Local.IndexOf("T");
-							if (Convert.ToInt32(ec_ver_Net.Substring(1, o_Local - 1), 16) == Convert.ToInt32(ec_ver_Local.Substring(1, o_Net - 1), 16)) {
-								if (Convert.ToInt32(ec_ver_Net.Substring(o_Local + 1, (ec_ver_Net.Length - 1) - o_Local), 16) == Convert.ToInt32(ec_ver_Local.Substring(o_Net + 1, (ec_ver_Local.Length - 1) - o_Net), 16)) {
+							int o_Net = ec_ver_Net.IndexOf("T");
+							int o_Local = ec_ver_Local.IndexOf("T");
+							if (Convert.ToInt32(ec_ver_Net.Substring(1, o_Net - 1), 16) == Convert.ToInt32(ec_ver_Local.Substring(1, o_Local - 1), 16)) {
+								if (Convert.ToInt32(ec_ver_Net.Substring(o_Net + 1, (ec_ver_Net.Length - 1) - o_Net), 16) == Convert.ToInt32(ec_ver_Local.Substring(o_Local + 1, (ec_ver_Local.Length - 1) - o_Local), 16)) {
 									ecOK = false;
 								}
 								else {
@@ -242,18 +242,18 @@ namespace CoreFrame {
 				if (bios_ver_Local != null && ec_ver_Local != null) {
 
 					if (!biosOK && !ecOK) {
-						converge = false;
+						result = false;
 					}
 					else {
-						converge = true;
+						result = true;
 					}
 
 				}
 			}
 			else if (!open) {
-				converge = false;
+				result = false;
 			}
-			return converge;
+			return result;
 		}
 
 
@@ -265,30 +265,30 @@ namespace CoreFrame {
 		/// false.
 		/// </summary>
 		public static bool DateCode(string local, string obj, bool over, bool open) {
-			bool converge = false;
+			bool result = false;
 			try {
 				if (local != null) {
 					if (open) {
 						if (Convert.ToInt32(local, 16) > Convert.ToInt32(obj, 16)) {
-							converge = over;
+							result = over;
 						}
 						else if (Convert.ToInt32(local, 16) < Convert.ToInt32(obj, 16)) {
-							converge = true;
+							result = true;
 						}
 						else if (Convert.ToInt32(local, 16) == Convert.ToInt32(obj, 16)) {
-							converge = false;
+							result = false;
 						}
 					}
 					else if (!open) {
-						converge = false;
+						result = false;
 					}
 				}
 				else if (local == null) {
-					converge = true;
+					result = true;
 				}
 			}
-			catch {; }
-			return converge;
+			catch { }
+			return result;
 		}
 
 		/// <summary>
@@ -296,7 +296,7 @@ namespace CoreFrame {
 		/// trimmed, so "FF12" becomes 0x12. Any other obj returns false.
 		/// </summary>
 		public static bool BiosEc(string obj, string ver_new, string ver_local, bool over, bool open) {
-			bool converge = false;
+			bool result = false;
 			try {
 				if (ver_local != null) {
 					if (open) {
@@ -305,41 +305,41 @@ namespace CoreFrame {
 								ver_local = ver_local.Replace("/", "");
 							}
 							if (Convert.ToInt32(ver_local, 16) > Convert.ToInt32(ver_new, 16)) {
-								converge = over;
+								result = over;
 							}
 							else if (Convert.ToInt32(ver_local, 16) < Convert.ToInt32(ver_new, 16)) {
-								converge = true;
+								result = true;
 							}
 							else if (Convert.ToInt32(ver_local, 16) == Convert.ToInt32(ver_new, 16)) {
-								converge = false;
+								result = false;
 							}
 						}
 						else if (obj == "ec") {
 							if (Convert.ToInt32(ver_local.TrimStart('F'), 16) > Convert.ToInt32(ver_new.TrimStart('F'), 16)) {
-								converge = over;
+								result = over;
 							}
 							else if (Convert.ToInt32(ver_local.TrimStart('F'), 16) < Convert.ToInt32(ver_new.TrimStart('F'), 16)) {
-								converge = true;
+								result = true;
 							}
 							else if (Convert.ToInt32(ver_local.TrimStart('F'), 16) == Convert.ToInt32(ver_new.TrimStart('F'), 16)) {
-								converge = false;
+								result = false;
 							}
 						}
 					}
 					else if (!open) {
-						converge = false;
+						result = false;
 					}
 				}
 				else if (ver_local == null) {
-					converge = true;
+					result = true;
 				}
 			}
-			catch {; }
-			return converge;
+			catch { }
+			return result;
 		}
 
 		public static bool Common1(string local, string obj, string dev_name_net, string dev_name_local, bool over, bool open) {
-			bool converge = false;
+			bool result = false;
 			try {
 				if (local != null) {
 					if (open) {
@@ -349,37 +349,37 @@ namespace CoreFrame {
 							int int_o = Convert.ToInt32(seg_o[i], 16);
 							int int_l = i < seg_l.Length ? Convert.ToInt32(seg_l[i], 16) : 0;
 							if (int_o > int_l) {
-								converge = true;
+								result = true;
 								break;
 							}
 							else if (int_o < int_l) {
 								// A higher local version is only held back by `over` when the
 								// device names match. A different device is always offered.
 								if (dev_name_net == dev_name_local) {
-									converge = over;
+									result = over;
 									break;
 								}
 								else {
-									converge = true;
+									result = true;
 									break;
 								}
 							}
 							else if (i == seg_o.Length - 1 && int_o == int_l) {
-								converge = false;
+								result = false;
 								break;
 							}
 						}
 					}
 					else if (!open) {
-						converge = false;
+						result = false;
 					}
 				}
 				else if (local == null) {
-					converge = true;
+					result = true;
 				}
 			}
-			catch {; }
-			return converge;
+			catch { }
+			return result;
 		}
 		/// <summary>
 		/// Only the exact, case-sensitive string "false" returns false. Null returns true.

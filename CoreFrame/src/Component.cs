@@ -56,7 +56,7 @@ namespace CoreFrame
             //Query for OS version
             OsVer = Helper.WinVer();
             //Query for M/B name
-            Name = CoreFrame.ModelProcess.M_Code("Update", ComHeader.ComData.sBiosModelName);
+            Name = ModelProcess.M_Code("Update", ComHeader.ComData.sBiosModelName);
             //Query for Win11 in-box BIOS
             NativeWin11 = Helper.NativeWin11Bios();
             //Query for O.EM system
@@ -97,7 +97,7 @@ namespace CoreFrame
                     // ending in "4" gives false (DDR4), and any other last character gives true.
                     // This expects a non-empty model name. Other models keep whatever bDDR5
                     // already holds.
-                    ComHeader.ComData.bDDR5 = ((ComHeader.ComData.sBiosModelName.Substring(ComHeader.ComData.sBiosModelName.Length - 1, 1) == "4" ? false : true)) ? true : false;
+                    ComHeader.ComData.bDDR5 = ComHeader.ComData.sBiosModelName.Substring(ComHeader.ComData.sBiosModelName.Length - 1, 1) != "4";
                 }
                 //Xrite Gen2 switch
                 else if (Name == "P4EBVF" || Name == "P4E9VF" || Name == "P6PBVF")
@@ -182,7 +182,7 @@ namespace CoreFrame
                 var chd = doc.Root.Element("switch");
                 if (chd != null)
                 {
-                    rel = (chd.Value.Trim() == "0") ? false : true;
+                    rel = chd.Value.Trim() != "0";
                 }
             }
             return rel;
@@ -235,8 +235,8 @@ namespace CoreFrame
                         }
                         // Only the exact text "0" gives false. Any other value, for example "2" or
                         // " 0", gives true.
-                        over = (chd.Element("name").Attribute("over").Value.ToString() == "0") ? false : true;
-                        open = (chd.Element("name").Attribute("open").Value.ToString() == "0") ? false : true;
+                        over = chd.Element("name").Attribute("over").Value != "0";
+                        open = chd.Element("name").Attribute("open").Value != "0";
 
                         //If Updater is calling
                         if (trigger == 1)
@@ -252,8 +252,8 @@ namespace CoreFrame
                             // The ECKit path requires a display element with both a reboot and a
                             // release attribute. With a trigger other than 0 or 1, neither branch
                             // runs and msg, display and description stay null.
-                            reboot = (chd.Element("display").Attribute("reboot").Value.ToString() == "0") ? false : true;
-                            release = chd.Element("display").Attribute("release").Value.ToString().Trim();
+                            reboot = chd.Element("display").Attribute("reboot").Value != "0";
+                            release = chd.Element("display").Attribute("release").Value.Trim();
                             display = chd.Element("display").Value.Trim();
                             //Became a msg across all BIOS
                             description = DescriptionQuery(obj);
@@ -341,8 +341,8 @@ namespace CoreFrame
                         }
                         // Over and open come from name1 only; name2 contributes just its text and
                         // version.
-                        over = (chd.Element("name1").Attribute("over").Value.ToString() == "0") ? false : true;
-                        open = (chd.Element("name1").Attribute("open").Value.ToString() == "0") ? false : true;
+                        over = chd.Element("name1").Attribute("over").Value != "0";
+                        open = chd.Element("name1").Attribute("open").Value != "0";
 
                         //If Updater is calling
                         if (trigger == 1)
@@ -352,8 +352,8 @@ namespace CoreFrame
                         //If ECKit is calling
                         else if (trigger == 0)
                         {
-                            reboot = (chd.Element("display").Attribute("reboot").Value.ToString() == "0") ? false : true;
-                            release = chd.Element("display").Attribute("release").Value.ToString().Trim();
+                            reboot = chd.Element("display").Attribute("reboot").Value != "0";
+                            release = chd.Element("display").Attribute("release").Value.Trim();
                             display = chd.Element("display").Value.Trim();
                             //Became a msg across all BIOS
                             description = DescriptionQuery("irst");
@@ -395,7 +395,7 @@ namespace CoreFrame
             open = reboot = false;
             size = "0";
 
-            string mix = null;
+            string suffix = null;
             try
             {
                 // Each Find works on a fresh ToList copy of the detected group and matches by
@@ -410,64 +410,64 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_7D55")) != null
                 )
                 {
-                    mix = "1";
+                    suffix = "1";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_46A6")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_A7A0")) != null
                 )
                 {
-                    mix = "2";
+                    suffix = "2";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_A788")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_46A3")) != null
                 )
                 {
-                    mix = "3";
+                    suffix = "3";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_A78B")) != null
                 )
                 {
-                    mix = "4";
+                    suffix = "4";
                 }
 
                 var chd = doc.Root.Element("igpu");
-                // When no device matched, mix stays null and "name" + null is just "name", so the
+                // When no device matched, suffix stays null and "name" + null is just "name", so the
                 // plain entry is the default for unlisted hardware. For example, DEV_46A6 gives
-                // mix "2", so name2, link2, display2 and msg2 + Lang are read.
-                if (chd != null && chd.Element("name" + mix) != null && chd.Element("link" + mix) != null)
+                // suffix "2", so name2, link2, display2 and msg2 + Lang are read.
+                if (chd != null && chd.Element("name" + suffix) != null && chd.Element("link" + suffix) != null)
                 {
                     rel = true;
-                    name = chd.Element("name" + mix).Value.Trim();
-                    ver = chd.Element("name" + mix).Attribute("version").Value.Trim();
-                    if (chd.Element("name" + mix).Attribute("ven") != null)
+                    name = chd.Element("name" + suffix).Value.Trim();
+                    ver = chd.Element("name" + suffix).Attribute("version").Value.Trim();
+                    if (chd.Element("name" + suffix).Attribute("ven") != null)
                     {
-                        ven = chd.Element("name" + mix).Attribute("ven").Value.Trim();
+                        ven = chd.Element("name" + suffix).Attribute("ven").Value.Trim();
                     }
-                    if (chd.Element("name" + mix).Attribute("dev") != null)
+                    if (chd.Element("name" + suffix).Attribute("dev") != null)
                     {
-                        dev = chd.Element("name" + mix).Attribute("dev").Value.Trim();
+                        dev = chd.Element("name" + suffix).Attribute("dev").Value.Trim();
                     }
-                    link = chd.Element("link" + mix).Value.Trim();
-                    if (chd.Element("link" + mix).Attribute("size") != null)
+                    link = chd.Element("link" + suffix).Value.Trim();
+                    if (chd.Element("link" + suffix).Attribute("size") != null)
                     {
-                        size = chd.Element("link" + mix).Attribute("size").Value.Trim();
+                        size = chd.Element("link" + suffix).Attribute("size").Value.Trim();
                     }
-                    over = (chd.Element("name" + mix).Attribute("over").Value.ToString() == "0") ? false : true;
-                    open = (chd.Element("name" + mix).Attribute("open").Value.ToString() == "0") ? false : true;
+                    over = chd.Element("name" + suffix).Attribute("over").Value != "0";
+                    open = chd.Element("name" + suffix).Attribute("open").Value != "0";
 
                     //If Updater is calling
                     if (trigger == 1)
                     {
-                        // The suffix comes before the language, so mix "2" reads "msg2" followed
+                        // The suffix comes before the language, so suffix "2" reads "msg2" followed
                         // by the language code.
-                        msg = chd.Element("msg" + mix + Lang).Value.Trim();
+                        msg = chd.Element("msg" + suffix + Lang).Value.Trim();
                     }
                     //If ECKit is calling
                     else if (trigger == 0)
                     {
-                        reboot = (chd.Element("display" + mix).Attribute("reboot").Value.ToString() == "0") ? false : true;
-                        release = chd.Element("display" + mix).Attribute("release").Value.ToString().Trim();
-                        display = chd.Element("display" + mix).Value.Trim();
+                        reboot = chd.Element("display" + suffix).Attribute("reboot").Value != "0";
+                        release = chd.Element("display" + suffix).Attribute("release").Value.Trim();
+                        display = chd.Element("display" + suffix).Value.Trim();
                         //Became a msg across all BIOS
                         description = DescriptionQuery("igpu");
                     }
@@ -509,7 +509,7 @@ namespace CoreFrame
             open = reboot = false;
             size = "0";
 
-            string mix = null;
+            string suffix = null;
             try
             {
                 // Same matching rules as the Intel GPU probe: the first matching group wins, and
@@ -519,7 +519,7 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_2757")) != null
                 )
                 {
-                    mix = "1";
+                    suffix = "1";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_249D")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_1E91")) != null ||
@@ -527,7 +527,7 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_27A0")) != null
                 )
                 {
-                    mix = "2";
+                    suffix = "2";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_2520")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_1F14")) != null ||
@@ -535,84 +535,84 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_2860")) != null
                 )
                 {
-                    mix = "3";
+                    suffix = "3";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_1F15")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_28A0")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_28E0")) != null
                 )
                 {
-                    mix = "4";
+                    suffix = "4";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_2191")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_28A1")) != null
                 )
                 {
-                    mix = "5";
+                    suffix = "5";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_24DD")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_25AC")) != null
                 )
                 {
-                    mix = "6";
+                    suffix = "6";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_2420")) != null)
                 {
-                    mix = "7";
+                    suffix = "7";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_24A0")) != null)
                 {
-                    mix = "8";
+                    suffix = "8";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_25A0")) != null)
                 {
-                    mix = "9";
+                    suffix = "9";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_10DE") && f.HWid.Contains("DEV_25A2")) != null
                 )
                 {
-                    mix = "10";
+                    suffix = "10";
                 }
 
                 var chd = doc.Root.Element("ngpu");
-                // Element names must match in full, so mix "1" selects name1 and never name10.
-                if (chd != null && chd.Element("name" + mix) != null && chd.Element("link" + mix) != null)
+                // Element names must match in full, so suffix "1" selects name1 and never name10.
+                if (chd != null && chd.Element("name" + suffix) != null && chd.Element("link" + suffix) != null)
                 {
                     rel = true;
-                    name = chd.Element("name" + mix).Value.Trim();
+                    name = chd.Element("name" + suffix).Value.Trim();
                     // The hid attribute is optional and stays null when absent, like ven and dev.
-                    if(chd.Element("name" + mix).Attribute("hid") != null)
+                    if(chd.Element("name" + suffix).Attribute("hid") != null)
                     {
-                        hid = chd.Element("name" + mix).Attribute("hid").Value.Trim();
+                        hid = chd.Element("name" + suffix).Attribute("hid").Value.Trim();
                     }
-                    ver = chd.Element("name" + mix).Attribute("version").Value.Trim();
-                    if (chd.Element("name" + mix).Attribute("ven") != null)
+                    ver = chd.Element("name" + suffix).Attribute("version").Value.Trim();
+                    if (chd.Element("name" + suffix).Attribute("ven") != null)
                     {
-                        ven = chd.Element("name" + mix).Attribute("ven").Value.Trim();
+                        ven = chd.Element("name" + suffix).Attribute("ven").Value.Trim();
                     }
-                    if (chd.Element("name" + mix).Attribute("dev") != null)
+                    if (chd.Element("name" + suffix).Attribute("dev") != null)
                     {
-                        dev = chd.Element("name" + mix).Attribute("dev").Value.Trim();
+                        dev = chd.Element("name" + suffix).Attribute("dev").Value.Trim();
                     }
-                    link = chd.Element("link" + mix).Value.Trim();
-                    if (chd.Element("link" + mix).Attribute("size") != null)
+                    link = chd.Element("link" + suffix).Value.Trim();
+                    if (chd.Element("link" + suffix).Attribute("size") != null)
                     {
-                        size = chd.Element("link" + mix).Attribute("size").Value.Trim();
+                        size = chd.Element("link" + suffix).Attribute("size").Value.Trim();
                     }
-                    over = (chd.Element("name" + mix).Attribute("over").Value.ToString() == "0") ? false : true;
-                    open = (chd.Element("name" + mix).Attribute("open").Value.ToString() == "0") ? false : true;
+                    over = chd.Element("name" + suffix).Attribute("over").Value != "0";
+                    open = chd.Element("name" + suffix).Attribute("open").Value != "0";
 
                     //If Updater is calling
                     if (trigger == 1)
                     {
-                        msg = chd.Element("msg" + mix + Lang).Value.Trim();
+                        msg = chd.Element("msg" + suffix + Lang).Value.Trim();
                     }
                     //If ECKit is calling
                     else if (trigger == 0)
                     {
-                        reboot = (chd.Element("display" + mix).Attribute("reboot").Value.ToString() == "0") ? false : true;
-                        release = chd.Element("display" + mix).Attribute("release").Value.ToString().Trim();
-                        display = chd.Element("display" + mix).Value.Trim();
+                        reboot = chd.Element("display" + suffix).Attribute("reboot").Value != "0";
+                        release = chd.Element("display" + suffix).Attribute("release").Value.Trim();
+                        display = chd.Element("display" + suffix).Value.Trim();
                         //Became a msg across all BIOS
                         description = DescriptionQuery("ngpu");
                     }
@@ -656,10 +656,10 @@ namespace CoreFrame
             open = reboot = false;
             size = "0";
 
-            string mix = null;
+            string suffix = null;
             try
             {
-                // Only these four keys choose a suffix. Any other obj keeps mix null and reads the
+                // Only these four keys choose a suffix. Any other obj keeps suffix null and reads the
                 // plain entry of that element, and obj is not checked against any list here.
                 switch (obj)
                 {
@@ -669,7 +669,7 @@ namespace CoreFrame
                             Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_272B")) != null
                         )
                         {
-                            mix = "1";
+                            suffix = "1";
                         }
                         else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_51F0")) != null ||
                             Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_7AF1")) != null ||
@@ -677,7 +677,7 @@ namespace CoreFrame
                             Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_8086") && f.HWid.Contains("DEV_7A70")) != null
                         )
                         {
-                            mix = "2";
+                            suffix = "2";
                         }
                         break;
                     case "ibt":
@@ -685,26 +685,26 @@ namespace CoreFrame
                             Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_8087") && f.HWid.Contains("PID_0036")) != null
                         )
                         {
-                            mix = "1";
+                            suffix = "1";
                         }
                         else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_8087") && f.HWid.Contains("PID_0033")) != null
                         )
                         {
-                            mix = "2";
+                            suffix = "2";
                         }
                         break;
                     case "qwifi":
                         if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VEN_17CB") && f.HWid.Contains("DEV_1107")) != null
                         )
                         {
-                            mix = "1";
+                            suffix = "1";
                         }
                         break;
                     case "qbt":
                         if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0489") && f.HWid.Contains("PID_E10D")) != null
                         )
                         {
-                            mix = "1";
+                            suffix = "1";
                         }
                         break;
                 }
@@ -712,38 +712,38 @@ namespace CoreFrame
                 var chd = doc.Root.Element(obj);
                 // The entry needs both name and link for the chosen suffix. For example, qwifi
                 // with DEV_1107 needs name1 and link1.
-                if (chd != null && chd.Element("name" + mix) != null && chd.Element("link" + mix) != null)
+                if (chd != null && chd.Element("name" + suffix) != null && chd.Element("link" + suffix) != null)
                 {
                     rel = true;
-                    name = chd.Element("name" + mix).Value.Trim();
-                    ver = chd.Element("name" + mix).Attribute("version").Value.Trim();
-                    if (chd.Element("name" + mix).Attribute("ven") != null)
+                    name = chd.Element("name" + suffix).Value.Trim();
+                    ver = chd.Element("name" + suffix).Attribute("version").Value.Trim();
+                    if (chd.Element("name" + suffix).Attribute("ven") != null)
                     {
-                        ven = chd.Element("name" + mix).Attribute("ven").Value.Trim();
+                        ven = chd.Element("name" + suffix).Attribute("ven").Value.Trim();
                     }
-                    if (chd.Element("name" + mix).Attribute("dev") != null)
+                    if (chd.Element("name" + suffix).Attribute("dev") != null)
                     {
-                        dev = chd.Element("name" + mix).Attribute("dev").Value.Trim();
+                        dev = chd.Element("name" + suffix).Attribute("dev").Value.Trim();
                     }
-                    link = chd.Element("link" + mix).Value.Trim();
-                    if (chd.Element("link" + mix).Attribute("size") != null)
+                    link = chd.Element("link" + suffix).Value.Trim();
+                    if (chd.Element("link" + suffix).Attribute("size") != null)
                     {
-                        size = chd.Element("link" + mix).Attribute("size").Value.Trim();
+                        size = chd.Element("link" + suffix).Attribute("size").Value.Trim();
                     }
-                    over = (chd.Element("name" + mix).Attribute("over").Value.ToString() == "0") ? false : true;
-                    open = (chd.Element("name" + mix).Attribute("open").Value.ToString() == "0") ? false : true;
+                    over = chd.Element("name" + suffix).Attribute("over").Value != "0";
+                    open = chd.Element("name" + suffix).Attribute("open").Value != "0";
 
                     //If Updater is calling
                     if (trigger == 1)
                     {
-                        msg = chd.Element("msg" + mix + Lang).Value.Trim();
+                        msg = chd.Element("msg" + suffix + Lang).Value.Trim();
                     }
                     //If ECKit is calling
                     else if (trigger == 0)
                     {
-                        reboot = (chd.Element("display" + mix).Attribute("reboot").Value.ToString() == "0") ? false : true;
-                        release = chd.Element("display" + mix).Attribute("release").Value.ToString().Trim();
-                        display = chd.Element("display" + mix).Value.Trim();
+                        reboot = chd.Element("display" + suffix).Attribute("reboot").Value != "0";
+                        release = chd.Element("display" + suffix).Attribute("release").Value.Trim();
+                        display = chd.Element("display" + suffix).Value.Trim();
                         //Became a msg across all BIOS
                         description = DescriptionQuery(obj);
                     }
@@ -798,8 +798,8 @@ namespace CoreFrame
                     {
                         size = chd.Element("link").Attribute("size").Value.Trim();
                     }
-                    over = (chd.Element("name1").Attribute("over").Value.ToString() == "0") ? false : true;
-                    open = (chd.Element("name1").Attribute("open").Value.ToString() == "0") ? false : true;
+                    over = chd.Element("name1").Attribute("over").Value != "0";
+                    open = chd.Element("name1").Attribute("open").Value != "0";
 
                     //If Updater is calling
                     if (trigger == 1)
@@ -809,8 +809,8 @@ namespace CoreFrame
                     //If ECKit is calling
                     else if (trigger == 0)
                     {
-                        reboot = (chd.Element("display").Attribute("reboot").Value.ToString() == "0") ? false : true;
-                        release = chd.Element("display").Attribute("release").Value.ToString().Trim();
+                        reboot = chd.Element("display").Attribute("reboot").Value != "0";
+                        release = chd.Element("display").Attribute("release").Value.Trim();
                         display = chd.Element("display").Value.Trim();
                         //Became a msg across all BIOS
                         description = DescriptionQuery("cder");
@@ -880,8 +880,8 @@ namespace CoreFrame
                     }
                     // Over and open always come from the prefixed ec element, on the DDR4 path as
                     // well; ec4 has no say in them.
-                    over = (chd.Element(Collaboration + "ec").Attribute("over").Value.ToString() == "0") ? false : true;
-                    open = (chd.Element(Collaboration + "ec").Attribute("open").Value.ToString() == "0") ? false : true;
+                    over = chd.Element(Collaboration + "ec").Attribute("over").Value != "0";
+                    open = chd.Element(Collaboration + "ec").Attribute("open").Value != "0";
 
                     if (ComHeader.ComData.bDDR5)
                     {
@@ -893,8 +893,8 @@ namespace CoreFrame
                         //If ECKit is calling
                         else if (trigger == 0)
                         {
-                            reboot = (chd.Element(Collaboration + "display").Attribute("reboot").Value.ToString() == "0") ? false : true;
-                            release = chd.Element(Collaboration + "display").Attribute("release").Value.ToString().Trim();
+                            reboot = chd.Element(Collaboration + "display").Attribute("reboot").Value != "0";
+                            release = chd.Element(Collaboration + "display").Attribute("release").Value.Trim();
                             display = chd.Element(Collaboration + "display").Value.Trim();
                             description = DescriptionQuery("fw");
                         }
@@ -922,8 +922,8 @@ namespace CoreFrame
                         //If ECKit is calling
                         else if (trigger == 0)
                         {
-                            reboot = (chd.Element(Collaboration + "display4").Attribute("reboot").Value.ToString() == "0") ? false : true;
-                            release = chd.Element(Collaboration + "display4").Attribute("release").Value.ToString().Trim();
+                            reboot = chd.Element(Collaboration + "display4").Attribute("reboot").Value != "0";
+                            release = chd.Element(Collaboration + "display4").Attribute("release").Value.Trim();
                             display = chd.Element(Collaboration + "display4").Value.Trim();
                             description = DescriptionQuery("fw");
                         }
@@ -987,7 +987,7 @@ namespace CoreFrame
             // "99" is the fallback suffix for keyboards that match none of the groups, so an
             // unknown keyboard looks up name99 and link99 and never reaches the plain entry. Only
             // the first group clears the suffix.
-            string mix = "99";
+            string suffix = "99";
             try
             {
                 if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A39")) != null ||
@@ -1005,7 +1005,7 @@ namespace CoreFrame
                 {
                     // A null suffix selects the plain elements "name", "link", "display" and "msg"
                     // + Lang.
-                    mix = null;
+                    suffix = null;
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A3F")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A3C")) != null ||
@@ -1023,7 +1023,7 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_8105")) != null
                 )
                 {
-                    mix = "1";
+                    suffix = "1";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A3B")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A3D")) != null ||
@@ -1033,7 +1033,7 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_8007")) != null
                 )
                 {
-                    mix = "2";
+                    suffix = "2";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A38")) != null ||
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_1044") && f.HWid.Contains("PID_7A3E")) != null ||
@@ -1041,48 +1041,48 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_7A38")) != null
                 )
                 {
-                    mix = "3";
+                    suffix = "3";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_8002")) != null
                 )
                 {
-                    mix = "4";
+                    suffix = "4";
                 }
 
                 var chd = doc.Root.Element("kbfw");
                 if (chd != null)
                 {
-                    if (chd.Element("name" + mix) != null && chd.Element("link" + mix) != null)
+                    if (chd.Element("name" + suffix) != null && chd.Element("link" + suffix) != null)
                     {
                         rel = true;
-                        ver = chd.Element("name" + mix).Attribute("version").Value.Trim();
-                        if (chd.Element("name" + mix).Attribute("ven") != null)
+                        ver = chd.Element("name" + suffix).Attribute("version").Value.Trim();
+                        if (chd.Element("name" + suffix).Attribute("ven") != null)
                         {
-                            ven = chd.Element("name" + mix).Attribute("ven").Value.Trim();
+                            ven = chd.Element("name" + suffix).Attribute("ven").Value.Trim();
                         }
-                        if (chd.Element("name" + mix).Attribute("dev") != null)
+                        if (chd.Element("name" + suffix).Attribute("dev") != null)
                         {
-                            dev = chd.Element("name" + mix).Attribute("dev").Value.Trim();
+                            dev = chd.Element("name" + suffix).Attribute("dev").Value.Trim();
                         }
-                        link = chd.Element("link" + mix).Value.Trim();
-                        if (chd.Element("link" + mix).Attribute("size") != null)
+                        link = chd.Element("link" + suffix).Value.Trim();
+                        if (chd.Element("link" + suffix).Attribute("size") != null)
                         {
-                            size = chd.Element("link" + mix).Attribute("size").Value.Trim();
+                            size = chd.Element("link" + suffix).Attribute("size").Value.Trim();
                         }
-                        over = (chd.Element("name" + mix).Attribute("over").Value.ToString() == "0") ? false : true;
-                        open = (chd.Element("name" + mix).Attribute("open").Value.ToString() == "0") ? false : true;
+                        over = chd.Element("name" + suffix).Attribute("over").Value != "0";
+                        open = chd.Element("name" + suffix).Attribute("open").Value != "0";
 
                         //If Updater is calling
                         if (trigger == 1)
                         {
-                            msg = chd.Element("msg" + mix + Lang).Value.Trim();
+                            msg = chd.Element("msg" + suffix + Lang).Value.Trim();
                         }
                         //If ECKit is calling
                         else if (trigger == 0)
                         {
-                            reboot = (chd.Element("display" + mix).Attribute("reboot").Value.ToString() == "0") ? false : true;
-                            release = chd.Element("display" + mix).Attribute("release").Value.ToString().Trim();
-                            display = chd.Element("display" + mix).Value.Trim();
+                            reboot = chd.Element("display" + suffix).Attribute("reboot").Value != "0";
+                            release = chd.Element("display" + suffix).Attribute("release").Value.Trim();
+                            display = chd.Element("display" + suffix).Value.Trim();
                             description = DescriptionQuery("kbfw");
                         }
                     }
@@ -1126,7 +1126,7 @@ namespace CoreFrame
             open = reboot = false;
             size = "0";
 
-            string mix = "99";
+            string suffix = "99";
             try
             {
                 // The first matching group wins when several lightbar IDs are present.
@@ -1135,27 +1135,27 @@ namespace CoreFrame
                     Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_7A5B")) != null
                 )
                 {
-                    mix = null;
+                    suffix = null;
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_7A46")) != null
                 )
                 {
-                    mix = "1";
+                    suffix = "1";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_8010")) != null
                 )
                 {
-                    mix = "2";
+                    suffix = "2";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_8011")) != null
                 )
                 {
-                    mix = "3";
+                    suffix = "3";
                 }
                 else if (Detect.UpdateGroup.ToList().Find(f => f.HWid.Contains("VID_0414") && f.HWid.Contains("PID_8012")) != null
                 )
                 {
-                    mix = "4";
+                    suffix = "4";
                 }
 
                 var chd = doc.Root.Element("lbfw");
@@ -1163,37 +1163,37 @@ namespace CoreFrame
                 {
                     // A kbfw or lbfw element without the chosen suffix gives false, just as a
                     // missing element does.
-                    if (chd.Element("name" + mix) != null && chd.Element("link" + mix) != null)
+                    if (chd.Element("name" + suffix) != null && chd.Element("link" + suffix) != null)
                     {
                         rel = true;
-                        ver = chd.Element("name" + mix).Attribute("version").Value.Trim();
-                        if (chd.Element("name" + mix).Attribute("ven") != null)
+                        ver = chd.Element("name" + suffix).Attribute("version").Value.Trim();
+                        if (chd.Element("name" + suffix).Attribute("ven") != null)
                         {
-                            ven = chd.Element("name" + mix).Attribute("ven").Value.Trim();
+                            ven = chd.Element("name" + suffix).Attribute("ven").Value.Trim();
                         }
-                        if (chd.Element("name" + mix).Attribute("dev") != null)
+                        if (chd.Element("name" + suffix).Attribute("dev") != null)
                         {
-                            dev = chd.Element("name" + mix).Attribute("dev").Value.Trim();
+                            dev = chd.Element("name" + suffix).Attribute("dev").Value.Trim();
                         }
-                        link = chd.Element("link" + mix).Value.Trim();
-                        if (chd.Element("link" + mix).Attribute("size") != null)
+                        link = chd.Element("link" + suffix).Value.Trim();
+                        if (chd.Element("link" + suffix).Attribute("size") != null)
                         {
-                            size = chd.Element("link" + mix).Attribute("size").Value.Trim();
+                            size = chd.Element("link" + suffix).Attribute("size").Value.Trim();
                         }
-                        over = (chd.Element("name" + mix).Attribute("over").Value.ToString() == "0") ? false : true;
-                        open = (chd.Element("name" + mix).Attribute("open").Value.ToString() == "0") ? false : true;
+                        over = chd.Element("name" + suffix).Attribute("over").Value != "0";
+                        open = chd.Element("name" + suffix).Attribute("open").Value != "0";
 
                         //If Updater is calling
                         if (trigger == 1)
                         {
-                            msg = chd.Element("msg" + mix + Lang).Value.Trim();
+                            msg = chd.Element("msg" + suffix + Lang).Value.Trim();
                         }
                         //If ECKit is calling
                         else if (trigger == 0)
                         {
-                            reboot = (chd.Element("display" + mix).Attribute("reboot").Value.ToString() == "0") ? false : true;
-                            release = chd.Element("display" + mix).Attribute("release").Value.ToString().Trim();
-                            display = chd.Element("display" + mix).Value.Trim();
+                            reboot = chd.Element("display" + suffix).Attribute("reboot").Value != "0";
+                            release = chd.Element("display" + suffix).Attribute("release").Value.Trim();
+                            display = chd.Element("display" + suffix).Value.Trim();
                             description = DescriptionQuery("lbfw");
                         }
                     }
@@ -1251,8 +1251,8 @@ namespace CoreFrame
                     {
                         size = chd.Element("link").Attribute("size").Value.Trim();
                     }
-                    over = (chd.Element("name").Attribute("over").Value.ToString() == "0") ? false : true;
-                    open = (chd.Element("name").Attribute("open").Value.ToString() == "0") ? false : true;
+                    over = chd.Element("name").Attribute("over").Value != "0";
+                    open = chd.Element("name").Attribute("open").Value != "0";
 
                     //If Updater is calling
                     if (trigger == 1)
@@ -1262,8 +1262,8 @@ namespace CoreFrame
                     //If ECKit is calling
                     else if (trigger == 0)
                     {
-                        reboot = (chd.Element("display").Attribute("reboot").Value.ToString() == "0") ? false : true;
-                        release = chd.Element("display").Attribute("release").Value.ToString().Trim();
+                        reboot = chd.Element("display").Attribute("reboot").Value != "0";
+                        release = chd.Element("display").Attribute("release").Value.Trim();
                         display = chd.Element("display").Value.Trim();
                         //Became a msg across all BIOS
                         description = DescriptionQuery(obj);

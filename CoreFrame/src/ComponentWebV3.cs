@@ -143,7 +143,7 @@ namespace CoreFrame
 					// The last character of the BIOS model name picks the memory type. For
 					// example, a name ending in "4" gives bDDR5 = false (DDR4); any other last
 					// character gives true.
-					ComData.bDDR5 = ComData.sBiosModelName.Substring(ComData.sBiosModelName.Length - 1, 1) == "4" ? false : true;
+					ComData.bDDR5 = ComData.sBiosModelName.Substring(ComData.sBiosModelName.Length - 1, 1) != "4";
 				}
 				else if (Name == "P4EBVF" || Name == "P4E9VF" || Name == "P6PBVF")
 				{
@@ -268,7 +268,7 @@ namespace CoreFrame
 				XElement xElement = doc.Root.Element("switch");
 				if (xElement != null)
 				{
-					Info = (xElement.Value.Trim() != "0") ? true : false;
+					Info = xElement.Value.Trim() != "0";
 				}
 			}
 			return Info;
@@ -323,8 +323,8 @@ namespace CoreFrame
 							// "over" and "open" must be present. A missing attribute throws, and
 							// the catch reports the entry as unavailable, even though Info was
 							// already set true above.
-							Over2 = (xElement.Element("name").Attribute("over").Value.ToString() != "0") ? true : false;
-							Open2 = (xElement.Element("name").Attribute("open").Value.ToString() != "0") ? true : false;
+							Over2 = xElement.Element("name").Attribute("over").Value != "0";
+							Open2 = xElement.Element("name").Attribute("open").Value != "0";
 							// trigger 1 fills only the message, taken from the "msg" + Lang
 							// element. trigger 0 fills only reboot, release, display and
 							// description. Any other trigger value leaves all of them at their
@@ -337,8 +337,8 @@ namespace CoreFrame
 							}
 							else if (trigger == 0)
 							{
-								Reboot2 = (xElement.Element("display").Attribute("reboot").Value.ToString() != "0") ? true : false;
-								Release2 = xElement.Element("display").Attribute("release").Value.ToString().Trim();
+								Reboot2 = xElement.Element("display").Attribute("reboot").Value != "0";
+								Release2 = xElement.Element("display").Attribute("release").Value.Trim();
 								Display2 = xElement.Element("display").Value.Trim();
 								Descrip2 = DescriptionQuery(obj);
 							}
@@ -446,16 +446,16 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link").Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name1").Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name1").Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name1").Attribute("over").Value != "0";
+						Open2 = xElement.Element("name1").Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							Msg2 = xElement.Element("msg" + Lang).Value.Trim();
 						}
 						else if (trigger == 0)
 						{
-							Reboot2 = (xElement.Element("display").Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display").Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display").Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display").Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display").Value.Trim();
 							Descrip2 = DescriptionQuery("irst");
 						}
@@ -560,8 +560,8 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link" + Name_Tag).Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							// The tagged message element is "msg" + tag + language. For example,
@@ -572,8 +572,8 @@ namespace CoreFrame
 						{
 							// The display element carries the same tag as the name and link
 							// entries.
-							Reboot2 = (xElement.Element("display" + Name_Tag).Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display" + Name_Tag).Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display" + Name_Tag).Value.Trim();
 							Descrip2 = DescriptionQuery("igpu");
 						}
@@ -739,16 +739,16 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link" + Name_Tag).Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							Msg2 = xElement.Element("msg" + Name_Tag + Lang).Value.Trim();
 						}
 						else if (trigger == 0)
 						{
-							Reboot2 = (xElement.Element("display" + Name_Tag).Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display" + Name_Tag).Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display" + Name_Tag).Value.Trim();
 							Descrip2 = DescriptionQuery("ngpu");
 						}
@@ -900,16 +900,16 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link" + Name_Tag).Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							Msg2 = xElement.Element("msg" + Name_Tag + Lang).Value.Trim();
 						}
 						else if (trigger == 0)
 						{
-							Reboot2 = (xElement.Element("display" + Name_Tag).Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display" + Name_Tag).Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display" + Name_Tag).Value.Trim();
 							Descrip2 = DescriptionQuery(obj);
 						}
@@ -985,16 +985,16 @@ namespace CoreFrame
 					{
 						Size2 = xElement.Element("link").Attribute("size").Value.Trim();
 					}
-					Over2 = (xElement.Element("name1").Attribute("over").Value.ToString() != "0") ? true : false;
-					Open2 = (xElement.Element("name1").Attribute("open").Value.ToString() != "0") ? true : false;
+					Over2 = xElement.Element("name1").Attribute("over").Value != "0";
+					Open2 = xElement.Element("name1").Attribute("open").Value != "0";
 					if (trigger == 1)
 					{
 						Msg2 = xElement.Element("msg" + Lang).Value.Trim();
 					}
 					else if (trigger == 0)
 					{
-						Reboot2 = (xElement.Element("display").Attribute("reboot").Value.ToString() != "0") ? true : false;
-						Release2 = xElement.Element("display").Attribute("release").Value.ToString().Trim();
+						Reboot2 = xElement.Element("display").Attribute("reboot").Value != "0";
+						Release2 = xElement.Element("display").Attribute("release").Value.Trim();
 						Display2 = xElement.Element("display").Value.Trim();
 						Descrip2 = DescriptionQuery("cder");
 					}
@@ -1065,8 +1065,8 @@ namespace CoreFrame
 							Size2 = xElement.Element(Collaboration + "link").Attribute("size").Value.Trim();
 						}
 						// The install flags come from the EC element, not from a BIOS element.
-						Over2 = (xElement.Element(Collaboration + "ec").Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element(Collaboration + "ec").Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element(Collaboration + "ec").Attribute("over").Value != "0";
+						Open2 = xElement.Element(Collaboration + "ec").Attribute("open").Value != "0";
 						//DDR5
 						if (ComData.bDDR5)
 						{
@@ -1076,8 +1076,8 @@ namespace CoreFrame
 							}
 							else if (trigger == 0)
 							{
-								Reboot2 = (xElement.Element(Collaboration + "display").Attribute("reboot").Value.ToString() != "0") ? true : false;
-								Release2 = xElement.Element(Collaboration + "display").Attribute("release").Value.ToString().Trim();
+								Reboot2 = xElement.Element(Collaboration + "display").Attribute("reboot").Value != "0";
+								Release2 = xElement.Element(Collaboration + "display").Attribute("release").Value.Trim();
 								Display2 = xElement.Element(Collaboration + "display").Value.Trim();
 								// DDR5 uses the unnumbered display and message elements. DDR4 uses
 								// the "4" variants below.
@@ -1101,8 +1101,8 @@ namespace CoreFrame
 							}
 							else if (trigger == 0)
 							{
-								Reboot2 = (xElement.Element(Collaboration + "display4").Attribute("reboot").Value.ToString() != "0") ? true : false;
-								Release2 = xElement.Element(Collaboration + "display4").Attribute("release").Value.ToString().Trim();
+								Reboot2 = xElement.Element(Collaboration + "display4").Attribute("reboot").Value != "0";
+								Release2 = xElement.Element(Collaboration + "display4").Attribute("release").Value.Trim();
 								Display2 = xElement.Element(Collaboration + "display4").Value.Trim();
 								Descrip2 = DescriptionQuery("fw");
 							}
@@ -1178,8 +1178,8 @@ namespace CoreFrame
 					Ver2 = xElement.Element(Collaboration + "bios1").Value.Trim();
 					Ec2 = xElement.Element(Collaboration + "ec").Value.Trim();
 					Link2 = xElement.Element(Collaboration + "link").Value.Trim();
-					Over2 = (xElement.Element(Collaboration + "ec").Attribute("over").Value.ToString() != "0") ? true : false;
-					Open2 = (xElement.Element(Collaboration + "ec").Attribute("open").Value.ToString() != "0") ? true : false;
+					Over2 = xElement.Element(Collaboration + "ec").Attribute("over").Value != "0";
+					Open2 = xElement.Element(Collaboration + "ec").Attribute("open").Value != "0";
 				}
 			}
 			catch
@@ -1240,16 +1240,16 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link" + Name_Tag).Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							Msg2 = xElement.Element("msg" + Name_Tag + Lang).Value.Trim();
 						}
 						else if (trigger == 0)
 						{
-							Reboot2 = (xElement.Element("display" + Name_Tag).Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display" + Name_Tag).Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display" + Name_Tag).Value.Trim();
 							Descrip2 = DescriptionQuery("kbfw");
 						}
@@ -1326,8 +1326,8 @@ namespace CoreFrame
 							Dev2 = xElement.Element("name" + Name_Tag).Attribute("dev").Value.Trim();
 						}
 						Link2 = xElement.Element("link" + Name_Tag).Value.Trim();
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 					}
 					else
 					{
@@ -1421,7 +1421,7 @@ namespace CoreFrame
 				// whatever the class judgment above picked, and the flag records when tag "1" came
 				// from this path.
 				Name_Tag = Detect.FwHwidRev(eResult.HWid).Substring(0, 1) == "1" ? null : "1";
-				vH_kbhwid_issue = Name_Tag == "1" ? true : false;
+				vH_kbhwid_issue = Name_Tag == "1";
 			}
 			return Name_Tag;
 		}
@@ -1469,16 +1469,16 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link" + Name_Tag).Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							Msg2 = xElement.Element("msg" + Name_Tag + Lang).Value.Trim();
 						}
 						else if (trigger == 0)
 						{
-							Reboot2 = (xElement.Element("display" + Name_Tag).Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display" + Name_Tag).Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display" + Name_Tag).Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display" + Name_Tag).Value.Trim();
 							Descrip2 = DescriptionQuery("lbfw");
 						}
@@ -1555,8 +1555,8 @@ namespace CoreFrame
 							Dev2 = xElement.Element("name" + Name_Tag).Attribute("dev").Value.Trim();
 						}
 						Link2 = xElement.Element("link" + Name_Tag).Value.Trim();
-						Over2 = (xElement.Element("name" + Name_Tag).Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name" + Name_Tag).Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name" + Name_Tag).Attribute("over").Value != "0";
+						Open2 = xElement.Element("name" + Name_Tag).Attribute("open").Value != "0";
 					}
 					else
 					{
@@ -1649,8 +1649,8 @@ namespace CoreFrame
 					{
 						Size2 = xElement.Element("link").Attribute("size").Value.Trim();
 					}
-					Over2 = (xElement.Element("name").Attribute("over").Value.ToString() != "0") ? true : false;
-					Open2 = (xElement.Element("name").Attribute("open").Value.ToString() != "0") ? true : false;
+					Over2 = xElement.Element("name").Attribute("over").Value != "0";
+					Open2 = xElement.Element("name").Attribute("open").Value != "0";
 					// BiosEc has no offline display-only fallback. Entries without a name and a
 					// link are unavailable.
 					if (trigger == 1)
@@ -1659,8 +1659,8 @@ namespace CoreFrame
 					}
 					else if (trigger == 0)
 					{
-						Reboot2 = xElement.Element("display").Attribute("reboot").Value.ToString() != "0" ? true : false;
-						Release2 = xElement.Element("display").Attribute("release").Value.ToString().Trim();
+						Reboot2 = xElement.Element("display").Attribute("reboot").Value != "0";
+						Release2 = xElement.Element("display").Attribute("release").Value.Trim();
 						Display2 = xElement.Element("display").Value.Trim();
 						Descrip2 = DescriptionQuery(obj);
 					}
@@ -1716,16 +1716,16 @@ namespace CoreFrame
 					{
 						Size2 = xElement.Element("link").Attribute("size").Value.Trim();
 					}
-					Over2 = (xElement.Element("name").Attribute("over").Value.ToString() != "0") ? true : false;
-					Open2 = (xElement.Element("name").Attribute("open").Value.ToString() != "0") ? true : false;
+					Over2 = xElement.Element("name").Attribute("over").Value != "0";
+					Open2 = xElement.Element("name").Attribute("open").Value != "0";
 					if (trigger == 1)
 					{
 						Msg2 = xElement.Element("msg" + Lang).Value.Trim();
 					}
 					else if (trigger == 0)
 					{
-						Reboot2 = (xElement.Element("display").Attribute("reboot").Value.ToString() != "0") ? true : false;
-						Release2 = xElement.Element("display").Attribute("release").Value.ToString().Trim();
+						Reboot2 = xElement.Element("display").Attribute("reboot").Value != "0";
+						Release2 = xElement.Element("display").Attribute("release").Value.Trim();
 						Display2 = xElement.Element("display").Value.Trim();
 						Descrip2 = DescriptionQuery("ssdfw");
 					}
@@ -1789,16 +1789,16 @@ namespace CoreFrame
 						{
 							Size2 = xElement.Element("link").Attribute("size").Value.Trim();
 						}
-						Over2 = (xElement.Element("name").Attribute("over").Value.ToString() != "0") ? true : false;
-						Open2 = (xElement.Element("name").Attribute("open").Value.ToString() != "0") ? true : false;
+						Over2 = xElement.Element("name").Attribute("over").Value != "0";
+						Open2 = xElement.Element("name").Attribute("open").Value != "0";
 						if (trigger == 1)
 						{
 							Msg2 = xElement.Element("msg" + Lang).Value.Trim();
 						}
 						else if (trigger == 0)
 						{
-							Reboot2 = (xElement.Element("display").Attribute("reboot").Value.ToString() != "0") ? true : false;
-							Release2 = xElement.Element("display").Attribute("release").Value.ToString().Trim();
+							Reboot2 = xElement.Element("display").Attribute("reboot").Value != "0";
+							Release2 = xElement.Element("display").Attribute("release").Value.Trim();
 							Display2 = xElement.Element("display").Value.Trim();
 							Descrip2 = DescriptionQuery("dpfw");
 						}

@@ -34,14 +34,14 @@ namespace CoreFrame
                         // The online string (obj) sets the number of segments walked, and the
                         // local string is indexed in step with it. A segment that the local
                         // version lacks counts as 0.
-                        string[] LocalNameVersion = obj.Split('.');
-                        string[] ObjectNameVersion = local.Split('.');
-                        for (int i = 0; i < LocalNameVersion.Length; i++)
+                        string[] ObjectNameVersion = obj.Split('.');
+                        string[] LocalNameVersion = local.Split('.');
+                        for (int i = 0; i < ObjectNameVersion.Length; i++)
                         {
                             // Segments are read as hex, so "1.0A.3" online against "1.9.3" local
                             // gives 0x0A = 10 > 9 at the second segment and returns true.
-                            int NetVer = Convert.ToInt32(LocalNameVersion[i], 16);
-                            int LocalVer = i < ObjectNameVersion.Length ? Convert.ToInt32(ObjectNameVersion[i], 16) : 0;
+                            int NetVer = Convert.ToInt32(ObjectNameVersion[i], 16);
+                            int LocalVer = i < LocalNameVersion.Length ? Convert.ToInt32(LocalNameVersion[i], 16) : 0;
                             if (NetVer > LocalVer)
                             {
                                 result = true;
@@ -51,14 +51,14 @@ namespace CoreFrame
                             {
                                 // An online version lower than the local one is offered only when
                                 // downgrades are allowed.
-                                result = over ? true : false;
+                                result = over;
                                 break;
                             }
                             else
                             {
                                 // Only the last segment can end the loop as equal. Earlier equal
                                 // segments fall through to the next index.
-                                if (i == LocalNameVersion.Length - 1 && NetVer == LocalVer)
+                                if (i == ObjectNameVersion.Length - 1 && NetVer == LocalVer)
                                 {
                                     result = false;
                                     break;
@@ -129,7 +129,7 @@ namespace CoreFrame
                 {
                     // A local BIOS date newer than the online one is offered only when downgrades
                     // are allowed.
-                    bios_result = over ? true : false;
+                    bios_result = over;
                 }
                 else if (Convert.ToInt32(date_ver_Local) < Convert.ToInt32(date_ver_Net))
                 {
@@ -420,7 +420,7 @@ namespace CoreFrame
                         // only when "over" is set.
                         if (Convert.ToInt32(local, 16) > Convert.ToInt32(obj, 16))
                         {
-                            result = over ? true : false;
+                            result = over;
                         }
                         else if (Convert.ToInt32(local, 16) < Convert.ToInt32(obj, 16))
                         {
@@ -473,7 +473,7 @@ namespace CoreFrame
 
                             if (Convert.ToInt32(ver_local, 16) > Convert.ToInt32(ver_new, 16))
                             {
-                                result = over ? true : false;
+                                result = over;
                             }
                             else if (Convert.ToInt32(ver_local, 16) < Convert.ToInt32(ver_new, 16))
                             {
@@ -490,7 +490,7 @@ namespace CoreFrame
                             // hex comparison, so "FF12" is read as 0x12 = 18.
                             if (Convert.ToInt32(ver_local.TrimStart('F'), 16) > Convert.ToInt32(ver_new.TrimStart('F'), 16))
                             {
-                                result = over ? true : false;
+                                result = over;
                             }
                             else if (Convert.ToInt32(ver_local.TrimStart('F'), 16) < Convert.ToInt32(ver_new.TrimStart('F'), 16))
                             {
@@ -543,12 +543,12 @@ namespace CoreFrame
                     if (open)
                     {
 
-                        string[] LocalNameVersion = obj.Split('.');
-                        string[] ObjectNameVersion = local.Split('.');
-                        for (int i = 0; i < LocalNameVersion.Length; i++)
+                        string[] ObjectNameVersion = obj.Split('.');
+                        string[] LocalNameVersion = local.Split('.');
+                        for (int i = 0; i < ObjectNameVersion.Length; i++)
                         {
-                            int NetVer = Convert.ToInt32(LocalNameVersion[i], 16);
-                            int LocalVer = i < ObjectNameVersion.Length ? Convert.ToInt32(ObjectNameVersion[i], 16) : 0;
+                            int NetVer = Convert.ToInt32(ObjectNameVersion[i], 16);
+                            int LocalVer = i < LocalNameVersion.Length ? Convert.ToInt32(LocalNameVersion[i], 16) : 0;
                             if (NetVer > LocalVer)
                             {
                                 result = true;
@@ -562,7 +562,7 @@ namespace CoreFrame
                                 if (dev_name_net == dev_name_local)
                                 {
                                     // 如果两个DevId相等
-                                    result = over ? true : false;
+                                    result = over;
                                     break;
                                 }
                                 else
@@ -574,7 +574,7 @@ namespace CoreFrame
                             }
                             else
                             {
-                                if (i == LocalNameVersion.Length - 1 && NetVer == LocalVer)
+                                if (i == ObjectNameVersion.Length - 1 && NetVer == LocalVer)
                                 {
                                     result = false;
                                     break;
@@ -629,7 +629,7 @@ namespace CoreFrame
 
                         if (LocalNameVersion > ObjectNameVersion)
                         {
-                            result = over ? true : false;
+                            result = over;
                         }
                         else if (LocalNameVersion < ObjectNameVersion)
                         {
@@ -665,10 +665,9 @@ namespace CoreFrame
         /// <returns></returns>
         public static bool Pantone(string active)
         {
-            string result = active;
             // Only the exact lowercase string "false" disables it. Null, "False" or any other text
             // returns true.
-            return result == "false" ? false : true;
+            return active != "false";
         }
     }
 }
